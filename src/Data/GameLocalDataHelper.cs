@@ -65,7 +65,6 @@ namespace Assets.Game.Scripts.Data
                     Application.systemLanguage == SystemLanguage.ChineseTraditional)
                     ? (int)GameLanguageType.cn : (int)GameLanguageType.en;
             }
-            _data.language = (int)GameLanguageType.en;
             Debuger.Log( "[GameLocalData]:Read Complete" );
         }
 

@@ -1,6 +1,6 @@
 using Assets.Game.Scripts.UI;
 using UnityEngine;
-using ELROREL.Core.gbb;
+using static ELROREL.Core.gbb;
 using ELROREL.Core.Manager;
 
 namespace Assets.Game.Scripts.Data

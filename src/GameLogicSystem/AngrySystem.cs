@@ -8,7 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using ELROREL.Core.gbb;
+using static ELROREL.Core.gbb;
 using ELROREL.Core.Manager;
 
 namespace Assets.Game.Scripts.GameLogicSystem

@@ -3,13 +3,20 @@ using Assets.Game.Scripts.Common;
 using Assets.Game.Scripts.Player.Person;
 using Assets.Game.Scripts.Weapon;
 
-namespace Assets.Game.Scripts.Map {
+using Assets.Game.Scripts.GameMode;
+using Assets.Game.Scripts.Player;
+
+namespace Assets.Game.Scripts.Map
+{
     /// <summary>
     /// 触发碰撞(挂载在道路末端)
+    /// Plays an optional sound and spawns an optional effect at a point. Each is skipped when its
+    /// asset is unassigned.
     /// </summary>
-    [RequireComponent(typeof(BoxCollider))]
     [AddComponentMenu("Game/Map/TriggerCollision")]
-    public class TriggerCollision : ExtensionMonoBehaviour {
+    [RequireComponent(typeof(Collider))]
+    public class TriggerCollision : MonoBehaviour
+    {
         /// <summary>
         /// 效果音
         /// </summary>
@@ -31,6 +38,9 @@ namespace Assets.Game.Scripts.Map {
         }
         bool isMustPlayAudio = true;
         float timer;
+        public AudioClip soundCollison;
+        public GameObject effectCollison;
+
         void Awake() {
             _boxCollider = GetComponent<BoxCollider>();
         }
@@ -38,7 +48,8 @@ namespace Assets.Game.Scripts.Map {
         /// <summary>
         /// 创造效果
         /// </summary>
-        public void CreateEffect(Player.Controller controller) {
+        public void CreateEffect(Controller controller)
+        {
             // A null controller is ignored, so neither effects nor sound are produced.
             if (controller == null) {
                 return;
@@ -51,6 +62,19 @@ namespace Assets.Game.Scripts.Map {
                 }
             }
             PlayEffectSound();
+            // Uses the controller's rigidbody position, not its transform.
+            this.CreateEffect(controller.myRigidbody.position);
+        }
+        public void CreateEffect(Vector3 position)
+        {
+            if (soundCollison != null)
+            {
+                ELROREL.Core.gbb.GetSoundManager.PlayEF(soundCollison, ELROREL.Core.gbb.GetRandomPitch(0.2f), 1);
+            }
+            if (effectCollison != null)
+            {
+                Instantiate(effectCollison, position, Quaternion.identity);
+            }
         }
 
         /// <summary>
@@ -62,7 +86,7 @@ namespace Assets.Game.Scripts.Map {
                 // several bodies hitting at once play the clip only once.
                 if (isMustPlayAudio) {
                     isMustPlayAudio = false;
-                    ELROREL.Core.gbb.GetSoundManager.PlayEF(effectSound, GlobalRes.Instance.Sound_MainVolume);
+                    ELROREL.Core.gbb.GetSoundManager.PlayEF(effectSound, 1f, 1f);
                     // Restarting the timer here begins the quiet window; Update sets the flag back
                     // once timer reaches CollisionDelay.
                     timer = 0;

@@ -4,7 +4,7 @@ using Assets.Game.Scripts.Player;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using ELROREL.Core.gbb;
+using static ELROREL.Core.gbb;
 using ELROREL.Core.Manager;
 
 namespace Assets.Game.Scripts.UI

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ELROREL.Core.velvator;
+using static ELROREL.Core.velvator;
 using Assets.Game.Scripts.GameMode;
 using Assets.Game.Scripts.Data;
 using UnityEngine.UI;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using ELROREL.Core.velvator;
+using static ELROREL.Core.velvator;
 using Assets.Game.Scripts.GameMode;
 using Assets.Game.Scripts.Data;
 using UnityEngine.UI;

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using ELROREL.Core.velvator;
+using static ELROREL.Core.velvator;
 using Assets.Game.Scripts.GameMode;
 using Assets.Game.Scripts.Data;
 using UnityEngine.UI;

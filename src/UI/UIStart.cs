@@ -82,6 +82,33 @@ namespace Assets.Game.Scripts.UI
         }
 
         /// <summary>
+        /// 重置
+        /// </summary>
+        public override void Reset()
+        {
+            lab_Settings.text = LanguageHelper.Instance.GetString("SETTINGS");
+            lab_Select.text = LanguageHelper.Instance.GetString("SELECT");
+            lab_Ranking.text = LanguageHelper.Instance.GetString("RANKING");
+            lab_Battle.text = LanguageHelper.Instance.GetString("BATTLE");
+            lab_Play.text = LanguageHelper.Instance.GetString("PLAY");
+            lab_Levels.text = LanguageHelper.Instance.GetString("LEVELS");
+
+            /// 显示金币
+            onUpdateShowGoldHandler();
+
+            /// 引导箭头: 0 指向开始游戏, 3 指向选择车辆
+            guid_Arrow.SetActive(GameLocalDataHelper.Instance.data.guid < 1);
+            guid_Arrow_SelectCar.SetActive(GameLocalDataHelper.Instance.data.guid == 3);
+
+            /// 视频广告奖励按钮
+            RaldaZoAdsHelper.Instance.CheckIsShowAdButton(1001, setRewardsButtonActive);
+
+            /// 播放进入动画
+            playTween.tweenGroup = UIPlayTweenGroupType.In;
+            playTween.Play(true);
+        }
+
+        /// <summary>
         /// Update is called per frame.
         /// </summary>
         void Update()

@@ -4,6 +4,7 @@ using System;
 using Assets.Game.Scripts;
 using Assets.Game.Scripts.Data;
 using Assets.Game.Scripts.GameMode;
+using ELROREL.Core;
 
 namespace Assets.Game.Scripts.UI
 {

@@ -113,7 +113,8 @@ namespace Play
 
         // ---------------------------------------------------------------- commands
 
-        /// <summary>Runs one command: press NAME, type NAME TEXT, key KEY down|up, wait SECONDS, screen, quit.
+        /// <summary>Runs one command: press NAME [down|up], type NAME TEXT, key KEY down|up, drag PIXELS, drag NAME DX DY, overlay, gui LABEL, wait SECONDS,
+        /// screen, quit.
         /// Returns false for an unknown or failed command (its reason is written to the output).</summary>
         public static bool Execute(string commandLine)
         {
@@ -126,9 +127,17 @@ namespace Play
             switch (cmd)
             {
                 case "press":
-                    ok = Press(rest);
+                {
+                    // press NAME down / press NAME up: only the press or only the release, to hold a HUD button.
+                    string[] a = rest.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                    string last = a.Length > 1 ? a[a.Length - 1] : "";
+                    if (last == "down" || last == "up")
+                        ok = Press(rest.Substring(0, rest.Length - last.Length).Trim(), last == "down");
+                    else
+                        ok = Press(rest);
                     if (!ok) _out.WriteLine("press: no active object " + rest);
                     break;
+                }
                 case "type":
                 {
                     string[] a = rest.Split(new[] { ' ', '\t' }, 2, StringSplitOptions.RemoveEmptyEntries);
@@ -153,6 +162,31 @@ namespace Play
                     else _out.WriteLine("wait: usage wait SECONDS");
                     break;
                 }
+                case "drag":
+                {
+                    // drag NAME DX DY: the touch held on that object (press NAME down) moves by (DX, DY) pixels.
+                    string[] a = rest.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                    float dx, dy = 0f;
+                    if (a.Length == 3)
+                    {
+                        ok = float.TryParse(a[1], NumberStyles.Float, CultureInfo.InvariantCulture, out dx)
+                            && float.TryParse(a[2], NumberStyles.Float, CultureInfo.InvariantCulture, out dy) && Drag(a[0], new Vector2(dx, dy));
+                        if (!ok) _out.WriteLine("drag: no active object " + a[0] + " or bad numbers");
+                        break;
+                    }
+                    ok = float.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out dx);
+                    if (ok) Drag(dx);
+                    else _out.WriteLine("drag: usage drag PIXELS, or drag NAME DX DY");
+                    break;
+                }
+                case "overlay":
+                    AddOverlays();
+                    ok = true;
+                    break;
+                case "gui":
+                    GUI.Press(rest);
+                    ok = true;
+                    break;
                 case "screen":
                     _out.Write(Screen());
                     ok = true;
@@ -161,7 +195,7 @@ namespace Play
                     Stopped = true;
                     return true;
                 default:
-                    _out.WriteLine("unknown command: " + cmd + " (press, type, key, wait, screen, quit)");
+                    _out.WriteLine("unknown command: " + cmd + " (press, type, key, drag, overlay, gui, wait, screen, quit)");
                     return false;
             }
             _out.Flush();
@@ -182,6 +216,31 @@ namespace Play
             return done;
         }
 
+        /// <summary>Only presses (down) or only releases (up, then click) the object named name, so a button can be held
+        /// across frames; in the next frame's Update, which this runs.</summary>
+        public static bool Press(string name, bool down)
+        {
+            bool done = false;
+            InUpdate(() =>
+            {
+                GameObject go = Find(name);
+                done = go != null && UICamera.Press(go, down);
+            });
+            return done;
+        }
+
+        /// <summary>Moves the touch held on the object named name by delta pixels (OnDrag), as the joystick reads it.</summary>
+        public static bool Drag(string name, Vector2 delta)
+        {
+            bool done = false;
+            InUpdate(() =>
+            {
+                GameObject go = Find(name);
+                done = go != null && UICamera.Drag(go, delta);
+            });
+            return done;
+        }
+
         /// <summary>Sets the value of the UIInput named name and submits it (in the next frame's Update, which this runs).</summary>
         public static bool Type(string name, string text)
         {
@@ -196,6 +255,36 @@ namespace Play
                 done = true;
             });
             return done;
+        }
+
+        /// <summary>Swipes one finger across the middle of the screen by dx pixels over ten frames, holds it still for a
+        /// frame (no fling) and lifts it: the touches ScrollView3D reads.</summary>
+        public static void Drag(float dx)
+        {
+            Vector2 p = new Vector2(UnityEngine.Screen.width * 0.5f, UnityEngine.Screen.height * 0.5f);
+            Input.SetTouches(new Touch { phase = TouchPhase.Began, position = p });
+            Step();
+            for (int i = 0; i < 10; i++)
+            {
+                p.x += dx / 10f;
+                Input.SetTouches(new Touch { phase = TouchPhase.Moved, position = p });
+                Step();
+            }
+            Input.SetTouches(new Touch { phase = TouchPhase.Stationary, position = p });
+            Step();
+            Input.SetTouches(new Touch { phase = TouchPhase.Ended, position = p });
+            Step();
+            Input.SetTouches();
+        }
+
+        /// <summary>The developer overlays a tester would add to a scene: the gift-code parsing test (its GUI buttons
+        /// "Translate", "Regex") and the network monitor, on one object kept across scenes.</summary>
+        public static void AddOverlays()
+        {
+            GameObject go = new GameObject("[DebugOverlays]");
+            Object.DontDestroyOnLoad(go);
+            go.AddComponent<Test>();
+            go.AddComponent<Assets.Game.Scripts.Debug.NetworkMonitor>();
         }
 
         /// <summary>Runs action in the Update phase of one frame (the frame is run here).</summary>
@@ -268,10 +357,12 @@ namespace Play
         public static bool IsPressable(GameObject go)
         {
             if (go.GetComponent<UIEventListener>() != null || go.GetComponent<UIButton>() != null || go.GetComponent<UIToggle>() != null
-                || go.GetComponent<UIPopupList>() != null || go.GetComponent<UIInput>() != null) return true;
+                || go.GetComponent<UIPopupList>() != null || go.GetComponent<UIInput>() != null
+                || go.GetComponent<ELROREL.UI.MyJoystick>() != null) return true;
             UIPlayTween pt = go.GetComponent<UIPlayTween>();
             if (pt != null && pt.trigger != UIPlayTween.Trigger.Manual) return true;
-            return go.GetComponent<Collider>() != null && IsUI(go);
+            Collider col = go.GetComponent<Collider>();
+            return col != null && col.enabled && IsUI(go);
         }
 
         static bool IsUI(GameObject go)
@@ -299,6 +390,8 @@ namespace Play
             if (ui != null)
                 for (int i = 0; i < ui.childCount; i++)
                     if (ui.GetChild(i).gameObject.activeInHierarchy) Describe(ui.GetChild(i), 0, sb);
+            List<string> gui = GUI.Drawn();
+            if (gui.Count > 0) sb.Append("GUI: ").Append(string.Join(" | ", gui)).Append('\n');
             sb.Append("---\n");
             return sb.ToString();
         }

@@ -222,8 +222,10 @@ namespace Play
                 }
                 Type concrete = Concrete(t);
                 if (concrete == null || depth >= MaxDepth) return null;
-                // A button script sits on the button object it is named after (uibut_X on but_X).
-                Transform button = name.StartsWith("uibut_", StringComparison.Ordinal) ? parent.Find("but_" + name.Substring(6)) : null;
+                // A button script sits on the button object it is named after (uibut_X or uibutton_X on but_X).
+                string stem = name.StartsWith("uibut_", StringComparison.Ordinal) ? name.Substring(6)
+                    : name.StartsWith("uibutton_", StringComparison.Ordinal) ? name.Substring(9) : null;
+                Transform button = stem != null ? parent.Find("but_" + stem) : null;
                 GameObject go = OnOwner.Contains(name) ? owner.gameObject : button != null ? button.gameObject : Child(parent, name);
                 Component c = go.GetComponent(concrete) ?? go.AddComponent(concrete);
                 if (c != null && concrete.Assembly == GameAssembly) Fill(c, depth + 1);

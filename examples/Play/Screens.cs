@@ -44,6 +44,13 @@ namespace Play
                     new[] { "con_Settings", "but_Sound", "but_Help", "but_Shadow", "but_Control", "but_About", "but_GiftCode",
                             "pop_Language", "lab_Language", "lab_PopList" },
                 } },
+            { typeof(UIStart), new[] { new[] { "con_Rewards", "but_Rewards" } } },
+            { typeof(UICarBox), new[]
+                {
+                    new[] { "pan_Main", "but_Buy", "but_BuyHide", "lab_Price" },
+                    new[] { "pan_Get", "lab_CarName" },
+                } },
+            { typeof(UIShopCar), new[] { new[] { "gam_Get", "lab_Get" } } },
         };
 
         /// <summary>Registers the work of the screens that need more than the generic fill.</summary>
@@ -93,7 +100,26 @@ namespace Play
                     s.ui_ShopCars[i] = Placeholders.Child(c.transform, "ui_ShopCar_" + (i + 1)).AddComponent<UIShopCar>();
                     s.ui_ShopCars[i].id = i + 1;
                     Placeholders.Fill(s.ui_ShopCars[i]);
+                    Layout(s.ui_ShopCars[i].gameObject, typeof(UIShopCar));
                 }
+                // The store's catalog, as the publisher set it up: gold packs are used up, cars kept.
+                Services.StoreService.SetProduct(golds[0], "$0.99", true);
+                Services.StoreService.SetProduct(golds[1], "$1.99", true);
+                for (int i = 1; i <= 3; i++) Services.StoreService.SetProduct("car" + i, "$2.99", false);
+            });
+            // Each tab shows its own rows.
+            Placeholders.SetFixup(typeof(UIShop), c =>
+            {
+                UIShop s = (UIShop)c;
+                foreach (UIShopGold g in s.ui_ShopGolds) g.transform.SetParent(s.panel_Gold.transform, false);
+                foreach (UIShopCar r in s.ui_ShopCars) r.transform.SetParent(s.panel_Car.transform, false);
+            });
+            // A duplicate's fragment flies to the counter for its tween before it counts.
+            Placeholders.SetFixup(typeof(UIDebris), c =>
+            {
+                UIDebris d = (UIDebris)c;
+                d.playTween.tweenTarget = d.tweenPosition.gameObject;
+                d.tweenPosition.duration = 0.8f;
             });
             // The boxes open by an animation whose last frame sends OpenAnimationFinished to the object's event script.
             Placeholders.SetFixup(typeof(UIGoldBox), c =>
@@ -119,6 +145,9 @@ namespace Play
                 v.smoothRebound = 5f;
                 v.smoothScale = 5f;
                 v.scale = new Vector3(1.5f, 1.5f, 1.5f);
+                // The NGUI 3D camera is orthographic: 16 world units across the screen, so a car slot is 320 pixels.
+                v.viewCamera.orthographic = true;
+                v.viewCamera.orthographicSize = 4.5f;
             });
             Placeholders.SetFixup(typeof(UISettings), c =>
             {

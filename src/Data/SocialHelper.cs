@@ -31,6 +31,15 @@ namespace Assets.Game.Scripts.Data
         /// </summary>
         public void Authenticate( bool enableLog )
         {
+            // The platform's answer is only logged, by the handler of the platform.
+            if( Application.platform == RuntimePlatform.IPhonePlayer )
+            {
+                Social.localUser.Authenticate( onIOSAuthenticateHandler );
+            }
+            else
+            {
+                Social.localUser.Authenticate( onAndroidAuthenticateHandler );
+            }
         }
 
         /// <summary>
@@ -55,6 +64,14 @@ namespace Assets.Game.Scripts.Data
         /// </summary>
         public void ReportScore( long score , string board )
         {
+            if( Application.platform == RuntimePlatform.IPhonePlayer )
+            {
+                Social.ReportScore( score , board , onIOSReportScoreHandler );
+            }
+            else
+            {
+                Social.ReportScore( score , board , onAndroidReportScoreHandler );
+            }
         }
 
         /// <summary>

@@ -52,8 +52,19 @@ namespace Assets.Game.Scripts.RaldaZo
             WriteLocalData();
         }
 
+        /// <summary>
+        /// The ranking request carries the nickname and the four local bests, so reporting is that
+        /// request; the callback gets whether the server answered.
+        /// </summary>
         public void ReportScore(Action<bool> callback = null)
         {
+            UpdateRanklist((result, data) =>
+            {
+                if (callback != null)
+                {
+                    callback(result);
+                }
+            });
         }
 
         /// <summary>
@@ -66,10 +77,13 @@ namespace Assets.Game.Scripts.RaldaZo
             bool result = true;
             RanklistData ranklistData = new RanklistData();
             string html = string.Empty;
-            // The nickname is URL-escaped because players can type spaces or symbols. All four
-            // scores are always sent as 0.
-            string url = "http://ranking.example:7079/RankService.ashx?act=a&userId=" + identifier + "&" + "userName=" + WWW.EscapeURL(raldazo_Nickname) 
-                + "&eScore=" + 0+ "&dScore=" + 0 + "&cScore=" + 0 + "&oScore=" + 0;
+            // The server address is the setting RANK_SERVER_URL when it is set. The nickname is
+            // URL-escaped because players can type spaces or symbols. The four scores are the local
+            // bests (occupy: the best time), which the server keeps per board.
+            string server = Environment.GetEnvironmentVariable("RANK_SERVER_URL");
+            GameLocalData best = GameLocalDataHelper.Instance.data;
+            string url = (string.IsNullOrEmpty(server) ? "http://ranking.example:7079/RankService.ashx" : server) + "?act=a&userId=" + identifier + "&" + "userName=" + WWW.EscapeURL(raldazo_Nickname) 
+                + "&eScore=" + best.bestScore + "&dScore=" + best.bestScoreDestroyMode + "&cScore=" + best.bestScoreCollectionMode + "&oScore=" + best.bestTimeOccupyMode;
 
             try
             {

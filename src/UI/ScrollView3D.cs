@@ -84,6 +84,9 @@ namespace Assets.Game.Scripts.UI
         public void Reset(int selectCarID=-1)
         {
             clearList();
+            // No slot is selected in the new list yet, so the first check lifts, scales and sounds
+            // the centred slot, slot 0 (the dice) included.
+            _currentSelectId = -1;
             createList();
             // The group's local x runs from 0 (first item centred) to -_groupTotalWidth (last item
             // centred); outside that range the list rebounds.

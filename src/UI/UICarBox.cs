@@ -124,12 +124,9 @@ namespace Assets.Game.Scripts.UI
             }
         }
 
-        /// <summary>添加一个碎片</summary>
+        /// <summary>碎片到达: 特效、音效、刷新显示 (碎片在抽中时已计入)</summary>
         public void AddDebris()
         {
-            GameLocalDataHelper.Instance.data.debris++;
-            GameLocalDataHelper.Instance.Save();
-
             eff_DebrisBoom.Play();
             twe_Debris.Play(true);
 
@@ -302,9 +299,11 @@ namespace Assets.Game.Scripts.UI
             // 如果已经拥有
             if (GameLocalDataHelper.Instance.data.ownedCarIDs.Contains(_currentGetCarId))
             {
-                // A duplicate spawns a fragment that flies to the counter. The fragment is
-                // credited by AddDebris only when its tween finishes.
+                // A duplicate is credited one fragment here, saved with the gold below, so closing
+                // the box before the fragment lands loses nothing; the fragment then flies to the
+                // counter and AddDebris plays its arrival.
                 lab_CarName.text = LanguageHelper.Instance.GetString("Has owend car exchange into 1 debris");
+                GameLocalDataHelper.Instance.data.debris++;
 
                 GameObject go_Debris = Instantiate(prefab_UIDebris);
                 UIDebris debris = go_Debris.GetComponent<UIDebris>();

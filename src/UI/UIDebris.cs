@@ -3,8 +3,8 @@ using UnityEngine;
 namespace Assets.Game.Scripts.UI
 {
     /// <summary>
-    /// Flying fragment spawned for a duplicate car. It credits one fragment to the box when its
-    /// tween ends, then destroys itself.
+    /// Flying fragment spawned for a duplicate car (the box has already credited it). When its
+    /// tween ends it plays the arrival on the box, then destroys itself.
     /// </summary>
     [AddComponentMenu("Game/UI/UIDebris")]
     public class UIDebris : UIBase
@@ -42,8 +42,7 @@ namespace Assets.Game.Scripts.UI
 
         void onUIPlayTweenFinished()
         {
-            // The fragment is credited only if the box is still set, and the object is always
-            // destroyed.
+            // The arrival plays only if the box is still set, and the object is always destroyed.
             if(uiCarBox != null)
             {
                 uiCarBox.AddDebris();

@@ -41,6 +41,8 @@ namespace Assets.Game.Scripts.UI
             UIEventListener.Get(but_Select).onPress += onSelectButtonPressHandler;
             UIEventListener.Get(but_Exchange).onPress += onExchangeButtonPressHandler;
             UIEventListener.Get(but_Shop).onPress += onShopButtonPressHandler;
+            // A car bought in the shop opened from here shows at once.
+            UIShop.onProcessPurchaseHandler += onProcessPurchaseHandler;
         }
 
         public override void Reset()
@@ -82,6 +84,7 @@ namespace Assets.Game.Scripts.UI
             UIEventListener.Get(but_Select).onPress -= onSelectButtonPressHandler;
             UIEventListener.Get(but_Exchange).onPress -= onExchangeButtonPressHandler;
             UIEventListener.Get(but_Shop).onPress -= onShopButtonPressHandler;
+            UIShop.onProcessPurchaseHandler -= onProcessPurchaseHandler;
 
             destroyScrollView3D();
         }

@@ -3,6 +3,7 @@ using Assets.Game.Scripts.Model;
 using Assets.Game.Scripts.Data;
 using ELROREL.Core;
 using DG.Tweening;
+using Services;
 
 namespace Assets.Game.Scripts.UI
 {
@@ -30,6 +31,11 @@ namespace Assets.Game.Scripts.UI
 
         public UIShopGold[] ui_ShopGolds;
         public UIShopCar[] ui_ShopCars;
+
+        /// <summary>
+        /// Runs after a paid product is granted, so an open screen can show it.
+        /// </summary>
+        public static System.Action onProcessPurchaseHandler;
 
         public override void Init()
         {
@@ -76,9 +82,63 @@ namespace Assets.Game.Scripts.UI
             }
         }
 
+        /// <summary>
+        /// The store answers in its callback: a paid product is granted, an unpaid one shows the
+        /// store's error text.
+        /// </summary>
         public void Buy(string productID)
         {
+            StoreService.Buy(productID, (paid, error) =>
+            {
+                if (paid)
+                {
+                    onProcessPurchase(productID);
+                }
+                else
+                {
+                    gbb.GetUIManager.Alert().Show(error);
+                }
+            });
+        }
 
+        /// <summary>
+        /// Gold of a gold product (GlobalRes.ProductID_Golds_500/1000), else 0.
+        /// </summary>
+        public static int GetGoldAmount(string productID)
+        {
+            if (string.IsNullOrEmpty(productID)) { return 0; }
+            if (productID == GlobalRes.Instance.ProductID_Golds_500) { return 500; }
+            if (productID == GlobalRes.Instance.ProductID_Golds_1000) { return 1000; }
+            return 0;
+        }
+
+        /// <summary>
+        /// Grants a paid product: its gold, or the car whose productID it is; then saves once and
+        /// refreshes the items.
+        /// </summary>
+        private void onProcessPurchase(string productID)
+        {
+            int gold = GetGoldAmount(productID);
+            CarModel carModel = GlobalRes.Instance.GetCarModel(productID);
+            if (gold > 0)
+            {
+                GameLocalDataHelper.Instance.data.gold += gold;
+                gbb.GetUIManager.OpenUI<UIGetGold>("UIGetGold").Show("+" + gold);
+            }
+            else if (carModel != null)
+            {
+                if (!GameLocalDataHelper.Instance.data.ownedCarIDs.Contains(carModel.id))
+                {
+                    GameLocalDataHelper.Instance.data.ownedCarIDs.Add(carModel.id);
+                }
+                gbb.GetUIManager.OpenUI<UIGetCar>("UIGetCar").Show(carModel);
+            }
+            GameLocalDataHelper.Instance.Save();
+            onUpdateHandler();
+            if (onProcessPurchaseHandler != null)
+            {
+                onProcessPurchaseHandler();
+            }
         }
 
         /// <summary>
@@ -138,6 +198,20 @@ namespace Assets.Game.Scripts.UI
         {
             if (!state)
             {
+                // The store gives back the kept products paid for earlier: the cars.
+                StoreService.Restore(productIDs =>
+                {
+                    for (int i = 0; i < productIDs.Length; i++)
+                    {
+                        CarModel carModel = GlobalRes.Instance.GetCarModel(productIDs[i]);
+                        if (carModel != null && !GameLocalDataHelper.Instance.data.ownedCarIDs.Contains(carModel.id))
+                        {
+                            GameLocalDataHelper.Instance.data.ownedCarIDs.Add(carModel.id);
+                        }
+                    }
+                    GameLocalDataHelper.Instance.Save();
+                    onUpdateHandler();
+                });
             }
         }
 

@@ -2,6 +2,7 @@ using UnityEngine;
 using Assets.Game.Scripts.Model;
 using Assets.Game.Scripts.Data;
 using ELROREL.Core;
+using Services;
 
 namespace Assets.Game.Scripts.UI
 {
@@ -29,6 +30,9 @@ namespace Assets.Game.Scripts.UI
             CarModel carModel = GlobalRes.Instance.GetCarModel(id);
             if (carModel != null)
             {
+                // The car's name and the store's price of its product.
+                lab_Title.text = LanguageHelper.Instance.GetString(carModel.name_EN);
+                lab_Price.text = StoreService.GetPrice(carModel.productID);
             }
 
 

@@ -1,6 +1,7 @@
 using UnityEngine;
 using Assets.Game.Scripts.Data;
 using ELROREL.Core;
+using Services;
 
 namespace Assets.Game.Scripts.UI
 {
@@ -17,8 +18,13 @@ namespace Assets.Game.Scripts.UI
             UIEventListener.Get(myGameObject).onPress += onPressHandler;
         }
 
+        /// <summary>
+        /// The title is the product's gold; the price is the store's.
+        /// </summary>
         public override void Reset()
         {
+            lab_Title.text = UIShop.GetGoldAmount(productID) + " " + LanguageHelper.Instance.GetString("GOLD");
+            lab_Price.text = StoreService.GetPrice(productID);
         }
 
 

@@ -1,4 +1,4 @@
-// Stand-in for the NGUI UI library: UICamera's input delivery, as a host API that presses and drags over objects.
+// Stand-in for the NGUI UI library: UICamera's input delivery, as a host API that presses, holds and drags over objects.
 using UnityEngine;
 
 public static class UICamera
@@ -9,12 +9,27 @@ public static class UICamera
 	/// deactivates the object. Returns whether the press was delivered.
 	public static bool Press(GameObject go)
 	{
+		if (!Press(go, true)) return false;
+		Press(go, false);
+		return true;
+	}
+
+	/// Only the press (OnPress(true)), or only the release (OnPress(false), then OnClick), so a touch can be held
+	/// between frames. Returns whether it was delivered.
+	public static bool Press(GameObject go, bool down)
+	{
 		if (!CanReceive(go)) return false;
-		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		if (!IsLive(go)) return true;
-		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-		if (!IsLive(go)) return true;
+		go.SendMessage("OnPress", down, SendMessageOptions.DontRequireReceiver);
+		if (down || !IsLive(go)) return true;
 		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		return true;
+	}
+
+	/// The pressed touch moves by delta (UI pixels, x right, y up): OnDrag(delta).
+	public static bool Drag(GameObject go, Vector2 delta)
+	{
+		if (!CanReceive(go)) return false;
+		go.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
 		return true;
 	}
 

@@ -353,7 +353,7 @@ namespace Play
         }
 
         /// <summary>What a touch can press: an object listening for presses (UIEventListener, UIButton, UIToggle, UIPopupList,
-        /// UIInput, a play tween on click) or a collider under the UI.</summary>
+        /// UIInput, the joystick, a play tween on click) or a collider under the UI.</summary>
         public static bool IsPressable(GameObject go)
         {
             if (go.GetComponent<UIEventListener>() != null || go.GetComponent<UIButton>() != null || go.GetComponent<UIToggle>() != null

@@ -69,6 +69,9 @@ namespace Play
                 k.playTween.tweenTarget = k.tween.gameObject;
                 k.tween.duration = 0.8f;
             });
+            // Expression bubbles and item tips stay up over the car for their tween, then go.
+            Placeholders.SetFixup(typeof(UIBubble), c => ((UIBubble)c).playTween.gameObject.AddComponent<TweenPosition>().duration = 1.5f);
+            Placeholders.SetFixup(typeof(UIItemTips), c => ((UIItemTips)c).playTween.gameObject.AddComponent<TweenPosition>().duration = 1.5f);
             // The ranking tabs are told apart by their object names, and each has a sprite and a button.
             Placeholders.SetPrefill(typeof(UIRanklist), c =>
             {

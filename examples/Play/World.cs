@@ -273,11 +273,11 @@ namespace Play
             flag.audioSourceInRange.clip = AudioClip.Create("inrange", 44100, 1, 44100, false);
             flagObj.SetActive(true);
 
-            // Gems (Collection).
+            // Gems (Collection), between the spawn points.
             GameObject gems = Inactive("Gems");
             for (int i = 0; i < 8; i++)
             {
-                float a = i * Mathf.PI * 2f / 8f;
+                float a = (i + 0.5f) * Mathf.PI * 2f / 8f;
                 GameObject g = Placeholders.Child(gems.transform, "Gem_" + i);
                 g.transform.position = new Vector3(Mathf.Cos(a) * hx * 0.6f, 1f, Mathf.Sin(a) * hz * 0.6f);
                 SphereCollider sc = g.AddComponent<SphereCollider>();

@@ -370,10 +370,16 @@ namespace Assets.Game.Scripts.GameMode
             if (_collisionInfos.Count > 0)
             {
                 // Each pair is handled once per frame, in reverse order. The list is cleared
-                // afterwards, so collisions reported later start a new batch.
-                for (int i = _collisionInfos.Count - 1; i >= 0; i--)
+                // afterwards, so collisions reported later start a new batch. The loop walks a
+                // copy, because OpenAngryOperation removes the person's pairs from the list while
+                // it runs; a pair removed that way is skipped.
+                PlayerToPlayerCollisionInfo[] infos = _collisionInfos.ToArray();
+                for (int i = infos.Length - 1; i >= 0; i--)
                 {
-                    calculatePlayerToPlayerCollision(_collisionInfos[i]);
+                    if (_collisionInfos.Contains(infos[i]))
+                    {
+                        calculatePlayerToPlayerCollision(infos[i]);
+                    }
                 }
 
                 _collisionInfos.Clear();
@@ -943,16 +949,16 @@ namespace Assets.Game.Scripts.GameMode
         /// <returns></returns>
         public Vector3 GetRandomBrushPlayerPosition()
         {
-            // Weighted pick: w lies in 0..totalWeight inclusive. With weights 2,3 and total 5, w 0
-            // to 2 gives point 0 and w 3 to 5 gives point 1. If w exceeds the running sum, point 0
-            // is kept.
-            int w = Random.Range(0, mapManager.totalWeight + 1);
+            // Weighted pick: w lies in 0..totalWeight-1. With weights 2,3 and total 5, w 0 to 1
+            // gives point 0 and w 2 to 4 gives point 1, so a point with weight 0 is never picked.
+            // If no running sum exceeds w, point 0 is kept.
+            int w = Random.Range(0, mapManager.totalWeight);
             BrushPoint bp = mapManager.brushPlayerPoints[0];
             int t = 0;
             for (int i = 0; i < mapManager.brushPlayerPoints.Length; i++)
             {
                 t += mapManager.brushPlayerPoints[i].weight;
-                if (w <= t)
+                if (w < t)
                 {
                     bp = mapManager.brushPlayerPoints[i];
                     break;

@@ -71,14 +71,16 @@ namespace Assets.Game.Scripts.Player.Person {
         private void runControlJoystick() {
             if (isOnTheGround) {
                 if (IS_JOYSTICK_CONTROL) {
+                    Vector3 direction = JOYSTICK_DIRECTION;
                     if (GetBuffType() == BuffType.Reverse) {
-                        // This writes to the shared static, so the direction stays flipped until
-                        // the next input sets it again.
-                        JOYSTICK_DIRECTION = -JOYSTICK_DIRECTION;
+                        // A local copy is negated: the shared static keeps the finger's direction,
+                        // which the UI writes only when the finger moves, so it must not flip on
+                        // every physics step.
+                        direction = -direction;
                     }
                     // Signed heading error from car yaw to joystick yaw, wrapped into 0 to 360.
                     // Joystick y is mapped to world z.
-                    _angleDifference = (360f - controller.myRigidbody.rotation.eulerAngles.y + Quaternion.LookRotation(new Vector3(JOYSTICK_DIRECTION.x, 0f, JOYSTICK_DIRECTION.y)).eulerAngles.y) % 360f;
+                    _angleDifference = (360f - controller.myRigidbody.rotation.eulerAngles.y + Quaternion.LookRotation(new Vector3(direction.x, 0f, direction.y)).eulerAngles.y) % 360f;
                     // Turns the error into a magnitude of 0 to 180. Example: a difference of 350
                     // becomes 10.
                     _angleThreshold = Mathf.Abs(_angleDifference > 180f ? _angleDifference - 360f : _angleDifference);

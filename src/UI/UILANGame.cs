@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 using ELROREL.Core;
-using ELROREL.Core.gbb;
+using static ELROREL.Core.gbb;
 using ELROREL.Core.Manager;
 
 namespace Assets.Game.Scripts.UI

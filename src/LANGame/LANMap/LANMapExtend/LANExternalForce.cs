@@ -20,6 +20,11 @@ namespace Assets.Game.Scripts.LANGame.LANMap.LANMapExtend
 		/// </summary>
 		[ServerCallback]
 		void OnTriggerEnter(Collider col){
+			// [ServerCallback] has no effect without the networking code generator, so the server check
+			// it stands for is written out here.
+			if (!NetworkServer.active) {
+				return;
+			}
 			// With isConstant false the push happens once on entry; otherwise it repeats every
 			// physics step while overlapping.
 			if (!isConstant) {
@@ -29,6 +34,9 @@ namespace Assets.Game.Scripts.LANGame.LANMap.LANMapExtend
 
 		[ServerCallback]
 		void OnTriggerStay(Collider col){
+			if (!NetworkServer.active) {
+				return;
+			}
 			if (isConstant) {
 				addForce (col);
 			}

@@ -21,7 +21,6 @@ namespace UnityEngine.Networking
 
         public NetworkIdentity netIdentity { get { return m_Identity ?? (m_Identity = GetComponent<NetworkIdentity>()); } }
         public bool isServer { get { return netIdentity.isServer; } }
-        public bool isClient { get { return NetworkClient.active; } }
         public bool isLocalPlayer { get { return netIdentity.isLocalPlayer; } }
         public NetworkInstanceId netId { get { return netIdentity.netId; } }
         public NetworkConnection connectionToClient { get { return netIdentity.connectionToClient; } }

@@ -12,7 +12,6 @@ namespace UnityEngine.Networking
     /// </summary>
     public class NetworkConnection
     {
-        public int connectionId;
         public string address;
         public bool isReady;
 

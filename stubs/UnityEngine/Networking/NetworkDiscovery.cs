@@ -18,7 +18,6 @@ namespace UnityEngine.Networking
         public int broadcastPort = 47777;
         public int broadcastKey = 2222;
         public int broadcastVersion = 1;
-        public int broadcastSubVersion = 1;
         public int broadcastInterval = 1000;
         public string broadcastData = "HELLO";
 
@@ -27,8 +26,6 @@ namespace UnityEngine.Networking
         [NonSerialized] float m_NextSend;
 
         public bool running { get { return m_IsServer || m_IsClient; } }
-        public bool isServer { get { return m_IsServer; } }
-        public bool isClient { get { return m_IsClient; } }
 
         public bool Initialize()
         {
@@ -93,16 +90,16 @@ namespace UnityEngine.Networking
                 if (m_IsServer && Time.unscaledTime >= m_NextSend)
                 {
                     m_NextSend = Time.unscaledTime + broadcastInterval / 1000f;
-                    byte[] beacon = Encoding.UTF8.GetBytes(broadcastKey + ":" + broadcastVersion + ":" + broadcastSubVersion + ":" + broadcastData);
+                    byte[] beacon = Encoding.UTF8.GetBytes(broadcastKey + ":" + broadcastVersion + ":" + broadcastData);
                     for (int port = broadcastPort; port < broadcastPort + Ports; port++)
                         m_Socket.Send(beacon, beacon.Length, new IPEndPoint(IPAddress.Loopback, port));
                 }
                 while (m_IsClient && m_Socket.Available > 0)
                 {
                     IPEndPoint from = null;
-                    string[] beacon = Encoding.UTF8.GetString(m_Socket.Receive(ref from)).Split(new[] { ':' }, 4);
-                    if (beacon.Length == 4 && beacon[0] == broadcastKey.ToString() && beacon[1] == broadcastVersion.ToString())
-                        OnReceivedBroadcast(from.Address.ToString(), beacon[3]);
+                    string[] beacon = Encoding.UTF8.GetString(m_Socket.Receive(ref from)).Split(new[] { ':' }, 3);
+                    if (beacon.Length == 3 && beacon[0] == broadcastKey.ToString() && beacon[1] == broadcastVersion.ToString())
+                        OnReceivedBroadcast(from.Address.ToString(), beacon[2]);
                 }
             }
             catch (SocketException) { }

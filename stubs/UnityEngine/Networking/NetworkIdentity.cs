@@ -14,8 +14,6 @@ namespace UnityEngine.Networking
         public NetworkInstanceId(uint value) { m_Value = value; }
 
         public uint Value { get { return m_Value; } }
-
-        public override string ToString() { return m_Value.ToString(); }
     }
 
     public partial struct NetworkHash128
@@ -58,7 +56,6 @@ namespace UnityEngine.Networking
 
         /// <summary>The owning client moves the object (its NetworkTransform), not the server.</summary>
         public bool localPlayerAuthority { get { return m_LocalPlayerAuthority; } set { m_LocalPlayerAuthority = value; } }
-        public NetworkHash128 assetId { get { return m_AssetId; } }
         public NetworkInstanceId netId { get { return new NetworkInstanceId(m_NetId); } }
         public bool isServer { get { return NetworkServer.active && m_NetId != 0; } }
         public bool isLocalPlayer { get { return m_IsLocalPlayer; } }

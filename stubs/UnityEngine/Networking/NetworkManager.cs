@@ -21,7 +21,6 @@ namespace UnityEngine.Networking
 
         public string networkAddress = "localhost";
         public int networkPort = 7777;
-        public bool dontDestroyOnLoad = true;
         public List<GameObject> spawnPrefabs = new List<GameObject>();
 
         void Awake()
@@ -33,7 +32,7 @@ namespace UnityEngine.Networking
                 return;
             }
             singleton = this;
-            if (dontDestroyOnLoad) DontDestroyOnLoad(gameObject);
+            DontDestroyOnLoad(gameObject);
         }
 
         public void StartHost()

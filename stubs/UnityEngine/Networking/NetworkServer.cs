@@ -8,7 +8,6 @@ namespace UnityEngine.Networking
     public partial class NetworkServer
     {
         static TcpListener s_Listener;
-        static int s_NextConnectionId;
         static uint s_NextNetId;
         internal static NetworkConnection s_LocalConnection;
         internal static readonly List<NetworkConnection> s_Connections = new List<NetworkConnection>();
@@ -33,7 +32,7 @@ namespace UnityEngine.Networking
         /// <summary>The host's own client: a connection with no socket.</summary>
         internal static NetworkConnection AddLocalClient()
         {
-            s_LocalConnection = new NetworkConnection { connectionId = 0, address = "localClient" };
+            s_LocalConnection = new NetworkConnection { address = "localClient" };
             s_Connections.Add(s_LocalConnection);
             return s_LocalConnection;
         }
@@ -43,7 +42,7 @@ namespace UnityEngine.Networking
             while (s_Listener != null && s_Listener.Pending())
             {
                 TcpClient c = s_Listener.AcceptTcpClient();
-                NetworkConnection conn = new NetworkConnection { connectionId = ++s_NextConnectionId, address = ((IPEndPoint)c.Client.RemoteEndPoint).Address.ToString() };
+                NetworkConnection conn = new NetworkConnection { address = ((IPEndPoint)c.Client.RemoteEndPoint).Address.ToString() };
                 s_Connections.Add(conn);
                 conn.Open(new TNet.Connection(c), "UNet server");
                 manager.OnServerConnect(conn);

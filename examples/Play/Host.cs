@@ -90,11 +90,20 @@ namespace Play
             if (Engine.QuitRequested) Stopped = true;
         }
 
-        /// <summary>Runs frames for that many seconds of unscaled time (stops early when the game quits).</summary>
+        /// <summary>Runs frames for that many seconds of unscaled time (stops early when the game quits). With the environment
+        /// variable PLAY_REALTIME=1 the frames keep pace with the clock, so that two instances playing over the network run
+        /// side by side.</summary>
         public static void Wait(float seconds)
         {
             int frames = (int)Math.Round(seconds / FrameTime);
-            for (int i = 0; i < frames && !Stopped; i++) Step();
+            bool realTime = Environment.GetEnvironmentVariable("PLAY_REALTIME") == "1";
+            System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+            for (int i = 0; i < frames && !Stopped; i++)
+            {
+                Step();
+                int ahead = (int)((i + 1) * FrameTime * 1000f - clock.ElapsedMilliseconds);
+                if (realTime && ahead > 0) System.Threading.Thread.Sleep(ahead);
+            }
         }
 
         static void Settle()
@@ -126,9 +135,14 @@ namespace Play
             switch (cmd)
             {
                 case "press":
-                    ok = Press(rest);
+                {
+                    // press NAME down / press NAME up: a finger that stays on the button, then lifts (arrow keys held).
+                    string[] a = rest.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                    bool hold = a.Length == 2 && (a[1] == "down" || a[1] == "up");
+                    ok = hold ? Press(a[0], a[1] == "down") : Press(rest);
                     if (!ok) _out.WriteLine("press: no active object " + rest);
                     break;
+                }
                 case "type":
                 {
                     string[] a = rest.Split(new[] { ' ', '\t' }, 2, StringSplitOptions.RemoveEmptyEntries);
@@ -178,6 +192,22 @@ namespace Play
             {
                 GameObject go = Find(name);
                 done = go != null && UICamera.Press(go);
+            });
+            return done;
+        }
+
+        /// <summary>Puts a finger down on the object named name (OnPress true) or lifts it (OnPress false), in the next
+        /// frame's Update, which this runs. Returns whether an object took it.</summary>
+        public static bool Press(string name, bool down)
+        {
+            bool done = false;
+            InUpdate(() =>
+            {
+                GameObject go = Find(name);
+                UIButton button = go == null ? null : go.GetComponent<UIButton>();
+                if (go == null || (button != null && !button.isEnabled)) return;
+                go.SendMessage("OnPress", down, SendMessageOptions.DontRequireReceiver);
+                done = true;
             });
             return done;
         }

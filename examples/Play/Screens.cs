@@ -124,6 +124,7 @@ namespace Play
             {
                 ((UISettings)c).pop_Language.items = new List<string> { "ENGLISH", "中文" };
             });
+            Lan.RegisterFixups();
         }
 
         static void AddBoxClips(Animator animator)

@@ -49,6 +49,7 @@ namespace Play
                 var map = m;
                 Engine.RegisterScene(map.scene, () => BuildMap(map.ground));
             }
+            Lan.RegisterScenes();
         }
 
         // ---------------------------------------------------------------- boot scene
@@ -94,6 +95,7 @@ namespace Play
                 cm.debris = Cars[i].debris;
                 cm.productID = "car" + Cars[i].id;
                 cm.prefab = Car(Cars[i].name, Cars[i].color);
+                cm.prefab_LAN = Lan.Car(Cars[i].name, Cars[i].color);
                 cm.path_TNet = "";
                 g.CarModels[i] = cm;
             }

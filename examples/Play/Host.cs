@@ -81,6 +81,8 @@ namespace Play
             Person.ResetKey();
             Assets.Game.Scripts.UI.Dub.UIDub.IsFirstOpen = true;
             Assets.Game.Scripts.Data.RaldaZoAdsHelper.InGameGoldAdd = 0;
+            Assets.Game.Scripts.Moudel.LobbyMoudel.IsNeedLoadingPlayExit = true;
+            Assets.Game.Scripts.Moudel.LobbyMoudel.IsNeedRunUILogic = true;
         }
 
         /// <summary>One frame.</summary>

@@ -24,7 +24,7 @@ namespace UnityEngine.Networking
 
         internal static void Connect(IPEndPoint server)
         {
-            NetworkConnection conn = new NetworkConnection { address = server.Address.ToString() };
+            NetworkConnection conn = new NetworkConnection();
             s_Connection = conn;
             TNet.Connection wire = TNet.Connection.Open(server, 3000);
             if (wire == null)

@@ -12,8 +12,7 @@ namespace UnityEngine.Networking
     /// </summary>
     public class NetworkConnection
     {
-        public string address;
-        public bool isReady;
+        internal bool isReady;
 
         internal TNet.Connection m_Wire;
         internal readonly List<NetworkIdentity> m_Owned = new List<NetworkIdentity>();

@@ -32,7 +32,7 @@ namespace UnityEngine.Networking
         /// <summary>The host's own client: a connection with no socket.</summary>
         internal static NetworkConnection AddLocalClient()
         {
-            s_LocalConnection = new NetworkConnection { address = "localClient" };
+            s_LocalConnection = new NetworkConnection();
             s_Connections.Add(s_LocalConnection);
             return s_LocalConnection;
         }
@@ -42,7 +42,7 @@ namespace UnityEngine.Networking
             while (s_Listener != null && s_Listener.Pending())
             {
                 TcpClient c = s_Listener.AcceptTcpClient();
-                NetworkConnection conn = new NetworkConnection { address = ((IPEndPoint)c.Client.RemoteEndPoint).Address.ToString() };
+                NetworkConnection conn = new NetworkConnection();
                 s_Connections.Add(conn);
                 conn.Open(new TNet.Connection(c), "UNet server");
                 manager.OnServerConnect(conn);

@@ -81,6 +81,8 @@ namespace Play
             Person.ResetKey();
             Assets.Game.Scripts.UI.Dub.UIDub.IsFirstOpen = true;
             Assets.Game.Scripts.Data.RaldaZoAdsHelper.InGameGoldAdd = 0;
+            Assets.Game.Scripts.Moudel.LobbyMoudel.IsNeedLoadingPlayExit = true;
+            Assets.Game.Scripts.Moudel.LobbyMoudel.IsNeedRunUILogic = true;
         }
 
         /// <summary>One frame.</summary>
@@ -90,11 +92,20 @@ namespace Play
             if (Engine.QuitRequested) Stopped = true;
         }
 
-        /// <summary>Runs frames for that many seconds of unscaled time (stops early when the game quits).</summary>
+        /// <summary>Runs frames for that many seconds of unscaled time (stops early when the game quits). With the environment
+        /// variable PLAY_REALTIME=1 the frames keep pace with the clock, so that two instances playing over the network run
+        /// side by side.</summary>
         public static void Wait(float seconds)
         {
             int frames = (int)Math.Round(seconds / FrameTime);
-            for (int i = 0; i < frames && !Stopped; i++) Step();
+            bool realTime = Environment.GetEnvironmentVariable("PLAY_REALTIME") == "1";
+            System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+            for (int i = 0; i < frames && !Stopped; i++)
+            {
+                Step();
+                int ahead = (int)((i + 1) * FrameTime * 1000f - clock.ElapsedMilliseconds);
+                if (realTime && ahead > 0) System.Threading.Thread.Sleep(ahead);
+            }
         }
 
         static void Settle()

@@ -240,7 +240,7 @@ namespace Assets.Game.Scripts.TNetGame
             });
         }
 
-        protected void OnPlayerJoin(int channelID, Player p)
+        protected void OnPlayerJoin(int channelID, TNet.Player p)
         {
             Debuger.Log("[TNetGameManager]:OnPlayerJoin: player=" + p.id + " channelID=" + channelID);
         }

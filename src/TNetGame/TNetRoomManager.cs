@@ -13,6 +13,10 @@ using UI = Assets.Game.Scripts.UI.TNetGame;
 
 namespace Assets.Game.Scripts.TNetGame
 {
+	// Inside the namespace, so that Assets.Game.Scripts.Player and .UI do not hide them.
+	using Player = TNet.Player;
+	using UI = Assets.Game.Scripts.UI.TNetGame;
+
 	/// <summary>
 	/// TNetRoomManager
 	/// </summary>

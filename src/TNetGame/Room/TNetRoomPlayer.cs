@@ -110,7 +110,7 @@ namespace Assets.Game.Scripts.TNetGame.Room
             }
         }
 
-        protected void OnPlayerJoin(int channelID, Player player)
+        protected void OnPlayerJoin(int channelID, TNet.Player player)
         {
             //自己才能广播
             if (tno.isMine)

@@ -142,7 +142,7 @@ namespace Assets.Game.Scripts.UI.TNetGame
 
                 if (tnetPlayer != null)
                 {
-                    spr_Team.spriteName = tnetPlayer.team == TeamType.Red ? "team_red" : "team_blue";
+                    spr_Team.spriteName = tnetPlayer.team == TNetTeamColor.Red ? "team_red" : "team_blue";
                 }
             }
         }

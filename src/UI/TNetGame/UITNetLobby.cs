@@ -3,6 +3,7 @@ using Assets.Game.Scripts.TNetGame;
 using Assets.Game.Scripts.Data;
 using TNet;
 using ELROREL;
+using Core = ELROREL.Core;
 
 namespace Assets.Game.Scripts.UI.TNetGame
 {

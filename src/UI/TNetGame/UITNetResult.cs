@@ -1,5 +1,5 @@
 using UnityEngine;
-using UnityEngine;
+using Core = ELROREL.Core;
 using Assets.Game.Scripts.Data;
 using Assets.Game.Scripts.TNetGame.Enumeration;
 using ELROREL;

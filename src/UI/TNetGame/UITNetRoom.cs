@@ -4,6 +4,7 @@ using Assets.Game.Scripts.TNetGame.Enumeration;
 using Assets.Game.Scripts.TNetGame.Room;
 using Assets.Game.Scripts.Data;
 using ELROREL;
+using Core = ELROREL.Core;
 using ELROREL.UI;
 
 namespace Assets.Game.Scripts.UI.TNetGame

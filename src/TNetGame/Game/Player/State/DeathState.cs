@@ -26,18 +26,17 @@ namespace Assets.Game.Scripts.TNetGame.Game.Player.State
                 // Clears any active buff so its effect ends with the death.
                 tnetPlayer.SetCurrentBuffID(BuffID.None);
 
-                // Free mode credits the last car that hit this one; team mode gives the point to
+                // Melee mode credits the last car that hit this one; team mode gives the point to
                 // the other team.
-                if (TNetGameManager.GetGameMode() == TNetGameMode.FreeMode)
+                if (TNetGameManager.GetGameMode() == TNetGameMode.MeleeMode)
                 {
                     tnetPlayer.AddScoreToLastCollisionPlayer(1);
                 }
                 else if (TNetGameManager.GetGameMode() == TNetGameMode.TeamMode)
                 {
-                    // The Blue player's death scores for Blue here; any team other than Blue
-                    // scores for Red.
-                    if (tnetPlayer.team == TNetTeam.Blue) TNetGameManager.BlueTeamAddScore(1);
-                    else TNetGameManager.RedTeamAddScore(1);
+                    // A Blue player's death scores for Red; any other player's scores for Blue.
+                    if (tnetPlayer.team == TNetTeamColor.Blue) TNetGameManager.RedTeamAddScore(1);
+                    else TNetGameManager.BlueTeamAddScore(1);
                 }
                 
             }

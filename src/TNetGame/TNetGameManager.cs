@@ -85,7 +85,7 @@ namespace Assets.Game.Scripts.TNetGame
         /// <summary>
         /// 游戏计时
         /// </summary>
-        public TimerManager gameTimerManager;
+        public TimerManager gameTimerManager = new TimerManager();
 
         /// <summary>
         /// 游戏规则
@@ -144,12 +144,12 @@ namespace Assets.Game.Scripts.TNetGame
 
             mapManager.Init();
 
-            // Every 64 ticks unused assets are released.
+            // Every 64 seconds unused assets are released.
             gameTimerManager.Regist(t =>
             {
                 Resources.UnloadUnusedAssets();
-            }, 64);
-            gameTimerManager.Regist(tick, 1);
+            }, 64, -1);
+            gameTimerManager.Regist(tick, 1, -1);
 
             // Read from the room manager once, so the mode chosen in the room carries into the
             // match.

@@ -83,10 +83,9 @@ namespace Assets.Game.Scripts.TNetGame.Game
         /// </summary>
         public PositionPoint RandomGetPlayerBuildPointByWeight()
         {
-            // The roll covers 0 to total inclusive; for weights 1 and 3 the first point gets 0..1
-            // (2 of 5 rolls) and the second 2..4 (3 of 5). A roll of 0 picks the first point even
-            // when its weight is 0.
-            int random = Random.Range(0, playerBuildPointsTotalWeight + 1);
+            // The roll covers 1 to total inclusive; for weights 1 and 3 the first point gets 1
+            // (1 of 4 rolls) and the second 2..4 (3 of 4). A point of weight 0 is never picked.
+            int random = Random.Range(1, playerBuildPointsTotalWeight + 1);
             int weight = 0;
             for (int i = 0; i < playerBuildPoints.Length; i++)
             {
@@ -96,8 +95,8 @@ namespace Assets.Game.Scripts.TNetGame.Game
                     return playerBuildPoints[i];
                 }
             }
-            // Reached only when the array is empty, because the roll never exceeds the summed
-            // total.
+            // Reached only when the array is empty or every weight is 0, because the roll never
+            // exceeds the summed total.
             return centerPoint;
         }
         #endregion
@@ -133,9 +132,8 @@ namespace Assets.Game.Scripts.TNetGame.Game
         /// </summary>
         public PositionPoint RandomGetItemBuildPointByWeight()
         {
-            // Same inclusive roll as the player points: weights 1 and 3 give the first point 2 of
-            // 5 rolls.
-            int random = Random.Range(0, itemBuildPointsTotalWeight + 1);
+            // Same roll as the player points: weights 1 and 3 give the first point 1 of 4 rolls.
+            int random = Random.Range(1, itemBuildPointsTotalWeight + 1);
             int weight = 0;
             for (int i = 0; i < itemBuildPoints.Length; i++)
             {

@@ -448,7 +448,7 @@ namespace Assets.Game.Scripts.TNetGame.Game.Player
                 }
                 //设置旋转
                 _angleDifference = (360F - controller.myRigidbody.rotation.eulerAngles.y + Quaternion.LookRotation(new Vector3(TNetInput.JOYSTICK_DIRECTION.x, 0, TNetInput.JOYSTICK_DIRECTION.y)).eulerAngles.y) % 360;
-                _angleThreshold = Mathf.Abs(_angleDifference > 180 ? _angleDifference - 180 : _angleDifference);
+                _angleThreshold = Mathf.Abs(_angleDifference > 180 ? _angleDifference - 360 : _angleDifference);
                 _angleIntensity = _angleThreshold / 8;
                 _angleIntensity = _angleIntensity > 1F ? 1F : _angleIntensity;
                 if (_angleDifference <= 180)

@@ -83,9 +83,22 @@ namespace Play
             Assets.Game.Scripts.Data.RaldaZoAdsHelper.InGameGoldAdd = 0;
         }
 
-        /// <summary>One frame.</summary>
+        /// <summary>Whether frames keep to the clock (environment variable PLAY_REALTIME=1), as online play needs: the
+        /// network and the other instance run in real time.</summary>
+        public static bool RealTime = Environment.GetEnvironmentVariable("PLAY_REALTIME") == "1";
+
+        static readonly System.Diagnostics.Stopwatch _clock = System.Diagnostics.Stopwatch.StartNew();
+        static double _nextFrame;
+
+        /// <summary>One frame (in real time, no sooner than one frame time after the previous one).</summary>
         public static void Step()
         {
+            if (RealTime)
+            {
+                double now = _clock.Elapsed.TotalSeconds;
+                if (_nextFrame > now) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(_nextFrame - now));
+                _nextFrame = Math.Max(now, _nextFrame) + FrameTime;
+            }
             Engine.Step(FrameTime);
             if (Engine.QuitRequested) Stopped = true;
         }
@@ -113,7 +126,7 @@ namespace Play
 
         // ---------------------------------------------------------------- commands
 
-        /// <summary>Runs one command: press NAME, type NAME TEXT, key KEY down|up, wait SECONDS, screen, quit.
+        /// <summary>Runs one command: press NAME, hold NAME, release NAME, type NAME TEXT, key KEY down|up, wait SECONDS, screen, quit.
         /// Returns false for an unknown or failed command (its reason is written to the output).</summary>
         public static bool Execute(string commandLine)
         {
@@ -153,6 +166,11 @@ namespace Play
                     else _out.WriteLine("wait: usage wait SECONDS");
                     break;
                 }
+                case "hold":
+                case "release":
+                    ok = Hold(rest, cmd == "hold");
+                    if (!ok) _out.WriteLine(cmd + ": no active object " + rest);
+                    break;
                 case "screen":
                     _out.Write(Screen());
                     ok = true;
@@ -161,7 +179,7 @@ namespace Play
                     Stopped = true;
                     return true;
                 default:
-                    _out.WriteLine("unknown command: " + cmd + " (press, type, key, wait, screen, quit)");
+                    _out.WriteLine("unknown command: " + cmd + " (press, hold, release, type, key, wait, screen, quit)");
                     return false;
             }
             _out.Flush();
@@ -178,6 +196,21 @@ namespace Play
             {
                 GameObject go = Find(name);
                 done = go != null && UICamera.Press(go);
+            });
+            return done;
+        }
+
+        /// <summary>Puts a finger down on the object named name and keeps it there (OnPress(true)), or lifts it (OnPress(false)),
+        /// in the next frame's Update, which this runs: how a drive button is held.</summary>
+        public static bool Hold(string name, bool down)
+        {
+            bool done = false;
+            InUpdate(() =>
+            {
+                GameObject go = Find(name);
+                if (go == null) return;
+                go.SendMessage("OnPress", down, SendMessageOptions.DontRequireReceiver);
+                done = true;
             });
             return done;
         }

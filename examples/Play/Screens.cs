@@ -49,6 +49,7 @@ namespace Play
         /// <summary>Registers the work of the screens that need more than the generic fill.</summary>
         public static void RegisterFixups()
         {
+            Online.RegisterFixups();
             // The title stays up for its tween before the match starts.
             Placeholders.SetFixup(typeof(UITitle), c =>
             {

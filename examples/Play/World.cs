@@ -49,6 +49,7 @@ namespace Play
                 var map = m;
                 Engine.RegisterScene(map.scene, () => BuildMap(map.ground));
             }
+            Online.RegisterScenes(Maps, Cars);
         }
 
         // ---------------------------------------------------------------- boot scene
@@ -94,7 +95,7 @@ namespace Play
                 cm.debris = Cars[i].debris;
                 cm.productID = "car" + Cars[i].id;
                 cm.prefab = Car(Cars[i].name, Cars[i].color);
-                cm.path_TNet = "";
+                cm.path_TNet = Cars[i].name;
                 g.CarModels[i] = cm;
             }
 
@@ -107,7 +108,8 @@ namespace Play
                 mm.name_EN = Maps[i].name;
                 mm.sceneName = Maps[i].scene;
                 mm.tnetSceneName = Maps[i].tnetScene;
-                mm.channelID = Maps[i].id;
+                // The online match channel; channel 1 is the room.
+                mm.channelID = Maps[i].id + 1;
                 g.MapModels[i] = mm;
             }
 

@@ -89,7 +89,7 @@ namespace TNet
             try
             {
                 _listener = new TcpListener(IPAddress.Loopback, tcpPort);
-                _listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+                Connection.AllowRebind(_listener.Server);
                 _listener.Start();
             }
             catch (SocketException)

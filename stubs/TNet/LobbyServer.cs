@@ -42,7 +42,7 @@ namespace TNet
                 try
                 {
                     lobby._listener = new TcpListener(IPAddress.Loopback, port);
-                    lobby._listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+                    Connection.AllowRebind(lobby._listener.Server);
                     lobby._listener.Start();
                 }
                 catch (SocketException)

@@ -362,6 +362,14 @@ namespace TNet
             }
         }
 
+        /// <summary>Lets a listener take its port again while old connections on it wait out TIME_WAIT, but not share it
+        /// with another listener: .NET's ReuseAddress also sets SO_REUSEPORT on Linux, with which a second process's
+        /// lobby or server would listen on the same port and split the clients between the two.</summary>
+        public static void AllowRebind(Socket listener)
+        {
+            if (OperatingSystem.IsLinux()) listener.SetRawSocketOption(1, 2, BitConverter.GetBytes(1)); // SOL_SOCKET, SO_REUSEADDR
+        }
+
         /// <summary>Opens a connection to 'address' within the timeout, or returns null.</summary>
         public static Connection Open(IPEndPoint address, int timeoutMs)
         {

@@ -36,8 +36,8 @@ b press but_SelectCar; b press but_Select; b press but_ReadyToStart
                                   until_screen a "lab_Tips: (READY)"
 a press but_StartGame;            until_screen b "UITNetGame"
 both 2
-a hold but_JoystickUp; both 1.8
-a release but_JoystickUp; both 3
+a press but_JoystickUp down; both 1.8
+a press but_JoystickUp up; both 3
 a screen; b screen; both 165
 until_screen a "TIME OVER"
 until_screen b "UITNetResult"

@@ -36,7 +36,7 @@ b press but_SelectCar; b press but_Select; b press but_ReadyToStart
                                   until_screen a "lab_Tips: (READY)"
 a press but_StartGame;            until_screen b "UITNetGame"
 both 2
-a press but_JoystickUp down; both 1.5
+a press but_JoystickUp down;     until_screen a "lab_Scores_0: 1"
 a press but_JoystickUp up; both 3
 a screen; b screen; both 165
 until_screen a "TIME OVER"

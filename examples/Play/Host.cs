@@ -85,27 +85,35 @@ namespace Play
             Assets.Game.Scripts.Moudel.LobbyMoudel.IsNeedRunUILogic = true;
         }
 
-        /// <summary>One frame.</summary>
+        /// <summary>Whether frames keep to the clock (environment variable PLAY_REALTIME=1), as online play needs: the
+        /// network and the other instance run in real time.</summary>
+        public static bool RealTime
+        {
+            get { return Environment.GetEnvironmentVariable("PLAY_REALTIME") == "1"; }
+        }
+
+        static readonly System.Diagnostics.Stopwatch _clock = System.Diagnostics.Stopwatch.StartNew();
+        static double _nextFrame;
+
+        /// <summary>One frame (in real time, no sooner than one frame time after the previous one).</summary>
         public static void Step()
         {
+            if (RealTime)
+            {
+                double now = _clock.Elapsed.TotalSeconds;
+                if (_nextFrame > now) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(_nextFrame - now));
+                _nextFrame = Math.Max(now, _nextFrame) + FrameTime;
+            }
             Engine.Step(FrameTime);
             if (Engine.QuitRequested) Stopped = true;
         }
 
-        /// <summary>Runs frames for that many seconds of unscaled time (stops early when the game quits). With the environment
-        /// variable PLAY_REALTIME=1 the frames keep pace with the clock, so that two instances playing over the network run
-        /// side by side.</summary>
+        /// <summary>Runs frames for that many seconds of unscaled time (stops early when the game quits); with PLAY_REALTIME=1
+        /// they keep pace with the clock (Step).</summary>
         public static void Wait(float seconds)
         {
             int frames = (int)Math.Round(seconds / FrameTime);
-            bool realTime = Environment.GetEnvironmentVariable("PLAY_REALTIME") == "1";
-            System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
-            for (int i = 0; i < frames && !Stopped; i++)
-            {
-                Step();
-                int ahead = (int)((i + 1) * FrameTime * 1000f - clock.ElapsedMilliseconds);
-                if (realTime && ahead > 0) System.Threading.Thread.Sleep(ahead);
-            }
+            for (int i = 0; i < frames && !Stopped; i++) Step();
         }
 
         static void Settle()

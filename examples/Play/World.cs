@@ -50,6 +50,7 @@ namespace Play
                 Engine.RegisterScene(map.scene, () => BuildMap(map.ground));
             }
             Lan.RegisterScenes();
+            Online.RegisterScenes(Maps, Cars);
         }
 
         // ---------------------------------------------------------------- boot scene
@@ -96,7 +97,7 @@ namespace Play
                 cm.productID = "car" + Cars[i].id;
                 cm.prefab = Car(Cars[i].name, Cars[i].color);
                 cm.prefab_LAN = Lan.Car(Cars[i].name, Cars[i].color);
-                cm.path_TNet = "";
+                cm.path_TNet = Cars[i].name;
                 g.CarModels[i] = cm;
             }
 
@@ -109,7 +110,8 @@ namespace Play
                 mm.name_EN = Maps[i].name;
                 mm.sceneName = Maps[i].scene;
                 mm.tnetSceneName = Maps[i].tnetScene;
-                mm.channelID = Maps[i].id;
+                // The online match channel; channel 1 is the room.
+                mm.channelID = Maps[i].id + 1;
                 g.MapModels[i] = mm;
             }
 

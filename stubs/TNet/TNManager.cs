@@ -461,7 +461,17 @@ namespace TNet
                     }
                     foreach (MethodInfo mi in methods)
                     {
-                        if (mi.IsDefined(typeof(RCC), false) && !found.ContainsKey(mi.Name)) found[mi.Name] = mi;
+                        bool isRCC;
+                        try
+                        {
+                            isRCC = mi.IsDefined(typeof(RCC), false);
+                        }
+                        catch (Exception)
+                        {
+                            // An attribute whose type cannot load (seen in test hosts): not ours.
+                            continue;
+                        }
+                        if (isRCC && !found.ContainsKey(mi.Name)) found[mi.Name] = mi;
                     }
                 }
             }

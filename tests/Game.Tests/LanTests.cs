@@ -1,7 +1,4 @@
 using System;
-using System.Diagnostics;
-using System.IO;
-using System.Text;
 using Assets.Game.Scripts.Data;
 using Assets.Game.Scripts.LANGame;
 using Assets.Game.Scripts.LANGame.LANPlayer;
@@ -20,45 +17,13 @@ namespace Game.Tests
     /// </summary>
     public class LanTests
     {
-        /// <summary>The other instance: started in "lobby" with its own save folder; its output is kept.</summary>
-        sealed class Peer : IDisposable
+        /// <summary>The other instance: started in "lobby" on the port, fed the script (commands separated by ';'), then quit.</summary>
+        static Peer LanPeer(int port, string script)
         {
-            readonly Process _process;
-            readonly StringBuilder _out = new StringBuilder();
-
-            public Peer(int port, string script)
-            {
-                string data = Path.Combine(TestSetup.DataDir, "peer-" + port);
-                Directory.CreateDirectory(data);
-                ProcessStartInfo psi = new ProcessStartInfo("dotnet", "\"" + typeof(Host).Assembly.Location + "\" lobby")
-                {
-                    RedirectStandardInput = true,
-                    RedirectStandardOutput = true,
-                    UseShellExecute = false,
-                };
-                psi.Environment["GAME_DATA_DIR"] = data;
-                psi.Environment["PLAY_REALTIME"] = "1";
-                psi.Environment["LAN_PORT"] = port.ToString();
-                psi.Environment["LAN_GAME_TIME"] = "12";
-                _process = Process.Start(psi);
-                _process.OutputDataReceived += (s, e) => { lock (_out) _out.AppendLine(e.Data); };
-                _process.BeginOutputReadLine();
-                _process.StandardInput.Write(script.Replace(";", "\n") + "\nquit\n");
-                _process.StandardInput.Close();
-            }
-
-            /// <summary>Waits for the script to end; what the instance wrote.</summary>
-            public string Finish()
-            {
-                if (!_process.WaitForExit(30000)) _process.Kill();
-                _process.WaitForExit();
-                lock (_out) return _out.ToString();
-            }
-
-            public void Dispose()
-            {
-                if (!_process.HasExited) _process.Kill();
-            }
+            Peer peer = new Peer("lobby", "peer-" + port, "LAN_PORT=" + port, "LAN_GAME_TIME=12");
+            peer.Send(script);
+            peer.End();
+            return peer;
         }
 
         static void Boot(int port)
@@ -74,6 +39,8 @@ namespace Game.Tests
         {
             Environment.SetEnvironmentVariable("PLAY_REALTIME", null);
             TestSetup.Fresh();
+            // The spawnable prefabs stay registered for the process; a new one starts without.
+            ClientScene.prefabs.Clear();
         }
 
         static bool WaitFor(Func<bool> done, float seconds)
@@ -104,7 +71,7 @@ namespace Game.Tests
             Boot(7801);
             try
             {
-                using (Peer host = new Peer(7801, "wait 1;press but_Create;wait 15"))
+                using (Peer host = LanPeer(7801, "wait 1;press but_Create;wait 15"))
                 {
                     Assert.True(WaitFor(() => Host.Find("UILANBlock(Clone)") != null, 8f));
                     Assert.Equal("127.0.0.1", Label("UILANBlock(Clone)/lab_Address"));
@@ -147,7 +114,7 @@ namespace Game.Tests
                 Assert.Equal(GameLocalDataHelper.Instance.data.nickname, Lobby.players[0].lab_Nickname.text);
                 Assert.NotNull(Lobby.players[0].car);
 
-                using (Peer client = new Peer(7802, "wait 2;press UILANBlock(Clone);wait 6;screen"))
+                using (Peer client = LanPeer(7802, "wait 2;press UILANBlock(Clone);wait 6;screen"))
                 {
                     Assert.True(WaitFor(() => SlotFilled(1), 8f));
                     string other = Lobby.players[1].lab_Nickname.text;
@@ -179,7 +146,7 @@ namespace Game.Tests
             try
             {
                 Host.Press("but_Create");
-                using (Peer client = new Peer(7803, "wait 2;press UILANBlock(Clone);wait 3;press but_Left down;wait 1;press but_Left up;wait 8;screen;wait 2;screen;wait 2;screen;wait 2;screen;wait 2;screen;wait 6;screen"))
+                using (Peer client = LanPeer(7803, "wait 2;press UILANBlock(Clone);wait 3;press but_Left down;wait 1;press but_Left up;wait 8;screen;wait 2;screen;wait 2;screen;wait 2;screen;wait 2;screen;wait 6;screen"))
                 {
                     Assert.True(WaitFor(() => LANNetwork.Instance.GetLobbyPlayerNumber() == 2 && Lobby.uibut_Play.isEnabled, 8f));
                     Assert.True(Host.Press("UILANLobby/but_Play"));

@@ -18,6 +18,8 @@ namespace Game.Tests
             DataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
             Directory.CreateDirectory(DataDir);
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+            // Nothing answers here: a score report fails at once instead of looking up the code's ranking host.
+            Environment.SetEnvironmentVariable("RANK_SERVER_URL", "http://127.0.0.1:1/RankService.ashx");
         }
 
         public static void Fresh()

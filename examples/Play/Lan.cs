@@ -108,7 +108,7 @@ namespace Play
         /// <summary>The network manager first (a later lobby keeps the first one), then the lobby module that opens UILAN.</summary>
         static void BuildLobby()
         {
-            GameObject net = Inactive("LANNetwork");
+            GameObject net = World.Inactive("LANNetwork");
             net.AddComponent<DiscoveryHook>();
             LANNetwork n = net.AddComponent<LANNetwork>();
             n.discovery = net.AddComponent<LANDiscovery>();
@@ -120,7 +120,7 @@ namespace Play
             foreach (CarModel cm in GlobalRes.Instance.CarModels) n.spawnPrefabs.Add(cm.prefab_LAN);
             net.SetActive(true);
 
-            GameObject lobby = Inactive("LobbyMoudel");
+            GameObject lobby = World.Inactive("LobbyMoudel");
             lobby.AddComponent<LobbyMoudel>();
             lobby.SetActive(true);
         }
@@ -137,24 +137,9 @@ namespace Play
         static void BuildPlay()
         {
             Vector3 size = new Vector3(20f, 2f, 20f);
-            GameObject ground = new GameObject("Ground");
-            ground.tag = "Ground";
-            ground.isStatic = true;
-            ground.transform.position = new Vector3(0f, -1f, 0f);
-            ground.AddComponent<BoxCollider>().size = size;
+            World.GroundAndBoundary(size);
 
-            GameObject boundary = Inactive("Boundary");
-            boundary.tag = "Boundary";
-            boundary.transform.position = new Vector3(0f, -12f, 0f);
-            BoxCollider kill = boundary.AddComponent<BoxCollider>();
-            kill.isTrigger = true;
-            kill.size = new Vector3(size.x + 400f, 4f, size.z + 400f);
-            TriggerCollision tc = boundary.AddComponent<TriggerCollision>();
-            tc.CollisionDelay = 0.5f;
-            Placeholders.Fill(tc);
-            boundary.SetActive(true);
-
-            GameObject rig = Inactive("LANMainCamera");
+            GameObject rig = World.Inactive("LANMainCamera");
             rig.transform.position = new Vector3(0f, 25f, -15f);
             LANMainCamera lmc = rig.AddComponent<LANMainCamera>();
             GameObject camObj = Placeholders.Child(rig.transform, "Main Camera");
@@ -164,7 +149,7 @@ namespace Play
             lmc.cameraFollowHeightLimited = 5f;
             rig.SetActive(true);
 
-            GameObject crate = Inactive("Crate");
+            GameObject crate = World.Inactive("Crate");
             crate.tag = "MapObject";
             crate.transform.position = new Vector3(-6f, 0.75f, 6f);
             crate.AddComponent<Rigidbody>().mass = 2f;
@@ -177,7 +162,7 @@ namespace Play
             Placeholders.Fill(scenery);
             crate.SetActive(true);
 
-            GameObject force = Inactive("ForceZone");
+            GameObject force = World.Inactive("ForceZone");
             force.transform.position = new Vector3(6f, 1f, -6f);
             BoxCollider zone = force.AddComponent<BoxCollider>();
             zone.isTrigger = true;
@@ -186,11 +171,11 @@ namespace Play
             ef.force = new Vector3(0f, 0f, 30f);
             force.SetActive(true);
 
-            GameObject gm = Inactive("LANGameManager");
+            GameObject gm = World.Inactive("LANGameManager");
             gm.AddComponent<LANGameManager>().gameTime = Setting("LAN_GAME_TIME", 180);
             gm.SetActive(true);
 
-            GameObject mapObj = Inactive("LANMapManager");
+            GameObject mapObj = World.Inactive("LANMapManager");
             LANMapManager mm = mapObj.AddComponent<LANMapManager>();
             mm.lanMainCamera = lmc;
             mm.brushPlayerPoints = new BrushPoint[4];
@@ -201,13 +186,6 @@ namespace Play
                 mm.brushPlayerPoints[i] = new BrushPoint { position = new Vector3(x, 0.1f, z), eulerAngles = new Vector3(0f, Mathf.Atan2(-x, -z) * Mathf.Rad2Deg, 0f) };
             }
             mapObj.SetActive(true);
-        }
-
-        static GameObject Inactive(string name)
-        {
-            GameObject go = new GameObject(name);
-            go.SetActive(false);
-            return go;
         }
     }
 }

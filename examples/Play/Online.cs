@@ -113,7 +113,7 @@ namespace Play
 
         static void BuildLobby()
         {
-            GameObject lobby = Inactive("TNetLobbyManager");
+            GameObject lobby = World.Inactive("TNetLobbyManager");
             lobby.AddComponent<TNetLobbyManager>();
             lobby.AddComponent<TNTcpLobbyClient>().remotePort = TNLobbyClient.DefaultPort();
             lobby.SetActive(true);
@@ -121,7 +121,7 @@ namespace Play
 
         static void BuildRoom()
         {
-            GameObject room = Inactive("TNetRoomManager");
+            GameObject room = World.Inactive("TNetRoomManager");
             room.AddComponent<TNetRoomManager>();
             room.SetActive(true);
         }
@@ -132,24 +132,9 @@ namespace Play
         {
             float hx = groundSize.x * 0.5f, hz = groundSize.z * 0.5f;
 
-            GameObject ground = new GameObject("Ground");
-            ground.tag = "Ground";
-            ground.isStatic = true;
-            ground.transform.position = new Vector3(0f, -groundSize.y * 0.5f, 0f);
-            ground.AddComponent<BoxCollider>().size = groundSize;
+            World.GroundAndBoundary(groundSize);
 
-            GameObject boundary = Inactive("Boundary");
-            boundary.tag = "Boundary";
-            boundary.transform.position = new Vector3(0f, -12f, 0f);
-            BoxCollider kill = boundary.AddComponent<BoxCollider>();
-            kill.isTrigger = true;
-            kill.size = new Vector3(groundSize.x + 400f, 4f, groundSize.z + 400f);
-            TriggerCollision tc = boundary.AddComponent<TriggerCollision>();
-            tc.CollisionDelay = 0.5f;
-            Placeholders.Fill(tc);
-            boundary.SetActive(true);
-
-            GameObject rig = Inactive("TNetCameraManager");
+            GameObject rig = World.Inactive("TNetCameraManager");
             TNetCameraManager cm = rig.AddComponent<TNetCameraManager>();
             GameObject camObj = Placeholders.Child(rig.transform, "Main Camera");
             camObj.tag = "MainCamera";
@@ -158,7 +143,7 @@ namespace Play
             cm.cameraFollowHeightLimited = 5f;
             rig.SetActive(true);
 
-            GameObject mapObj = Inactive("TNetMapManager");
+            GameObject mapObj = World.Inactive("TNetMapManager");
             TNetMapManager mm = mapObj.AddComponent<TNetMapManager>();
             mm.centerPoint = Point(Vector3.zero, 0f, 1);
             float near = hx * 0.2f, edge = hx - 4f;
@@ -174,7 +159,7 @@ namespace Play
             };
             mapObj.SetActive(true);
 
-            GameObject game = Inactive("TNetGameManager");
+            GameObject game = World.Inactive("TNetGameManager");
             TNetGameManager gm = game.AddComponent<TNetGameManager>();
             gm.mapManager = mm;
             gm.cameraManager = cm;
@@ -212,13 +197,6 @@ namespace Play
                 if (made.transform.IsChildOf(c.transform)) Object.DestroyImmediate(made.gameObject);
                 f.SetValue(c, null);
             }
-        }
-
-        static GameObject Inactive(string name)
-        {
-            GameObject go = new GameObject(name);
-            go.SetActive(false);
-            return go;
         }
     }
 }

@@ -226,13 +226,9 @@ namespace Play
 
         // ---------------------------------------------------------------- maps
 
-        /// <summary>A map: ground tagged Ground, a Boundary trigger below and around it, four weighted spawn points, item points,
-        /// the camera rig, a flag, gems, bombs, flying stones, a group of birds, a force zone, a breakable crate, ambient loops,
-        /// and the MapManager that starts the mode (activated last).</summary>
-        public static void BuildMap(Vector3 groundSize)
+        /// <summary>The ground tagged Ground, its top at y 0, and the Boundary trigger below and around it.</summary>
+        public static void GroundAndBoundary(Vector3 groundSize)
         {
-            float hx = groundSize.x * 0.5f, hz = groundSize.z * 0.5f;
-
             GameObject ground = new GameObject("Ground");
             ground.tag = "Ground";
             ground.isStatic = true;
@@ -249,6 +245,16 @@ namespace Play
             tc.CollisionDelay = 0.5f;
             Placeholders.Fill(tc);
             boundary.SetActive(true);
+        }
+
+        /// <summary>A map: ground tagged Ground, a Boundary trigger below and around it, four weighted spawn points, item points,
+        /// the camera rig, a flag, gems, bombs, flying stones, a group of birds, a force zone, a breakable crate, ambient loops,
+        /// and the MapManager that starts the mode (activated last).</summary>
+        public static void BuildMap(Vector3 groundSize)
+        {
+            float hx = groundSize.x * 0.5f, hz = groundSize.z * 0.5f;
+
+            GroundAndBoundary(groundSize);
 
             // Camera rig: the manager moves the rig; the main camera sits at its origin (Shake restores it there).
             GameObject rig = Inactive("CameraManager");
@@ -412,7 +418,7 @@ namespace Play
         }
 
         /// <summary>A scene object made inactive, to be activated once filled.</summary>
-        static GameObject Inactive(string name)
+        public static GameObject Inactive(string name)
         {
             GameObject go = new GameObject(name);
             go.SetActive(false);

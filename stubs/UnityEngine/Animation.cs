@@ -8,7 +8,6 @@ namespace UnityEngine
     public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
     public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
-    public enum AnimatorCullingMode { AlwaysAnimate = 0, CullUpdateTransforms = 1, CullCompletely = 2 }
 
     public sealed class AnimationEvent
     {
@@ -37,7 +36,6 @@ namespace UnityEngine
         }
 
         public float length { get { return m_Length; } set { m_Length = value; } }
-        public float frameRate { get; set; } = 60f;
         public WrapMode wrapMode { get; set; }
         public bool legacy { get; set; } = true;
         public bool isLooping { get { return wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong; } }
@@ -46,7 +44,6 @@ namespace UnityEngine
             get { return m_Events.ToArray(); }
             set { m_Events = new List<AnimationEvent>(value ?? new AnimationEvent[0]); }
         }
-        public void AddEvent(AnimationEvent evt) { m_Events.Add(evt); }
 
         // Sends the events in (from, to] of the clip's own time to the object's scripts.
         internal void Fire(GameObject go, float from, float to)
@@ -89,9 +86,7 @@ namespace UnityEngine
         [NonSerialized] AnimationState m_Current;
 
         public AnimationClip clip { get { return m_Clip; } set { m_Clip = value; if (value != null && !m_Clips.Contains(value)) m_Clips.Add(value); } }
-        public bool playAutomatically { get { return m_PlayAutomatically; } set { m_PlayAutomatically = value; } }
         public WrapMode wrapMode { get { return m_WrapMode; } set { m_WrapMode = value; } }
-        public bool animatePhysics { get; set; }
 
         Dictionary<string, AnimationState> States
         {
@@ -127,15 +122,6 @@ namespace UnityEngine
             if (m_Clip == null) m_Clip = clip;
         }
 
-        public void RemoveClip(string clipName)
-        {
-            m_Clips.RemoveAll(c => c != null && c.name == clipName);
-            States.Remove(clipName);
-        }
-
-        public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s == null ? null : s.m_Clip; }
-        public int GetClipCount() { return m_Clips.Count; }
-
         public bool isPlaying { get { return m_Current != null && m_Current.enabled && (m_Current.Loops || m_Current.m_Time < m_Current.length); } }
 
         public bool IsPlaying(string name) { return isPlaying && m_Current.name == name; }
@@ -160,11 +146,9 @@ namespace UnityEngine
         public void CrossFade(string animation) { Play(animation); }
         public void CrossFade(string animation, float fadeLength) { Play(animation); }
         public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation); }
-        public AnimationState PlayQueued(string animation) { Play(animation); return this[animation]; }
         public void Blend(string animation) { }
         public void Blend(string animation, float targetWeight) { }
         public void Blend(string animation, float targetWeight, float fadeLength) { }
-        public void Sample() { }
         public void Rewind() { if (m_Current != null) m_Current.m_Time = 0f; }
         public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.m_Time = 0f; }
 
@@ -215,32 +199,10 @@ namespace UnityEngine
         internal override void EngineDisable() { Stop(); }
     }
 
-    public class RuntimeAnimatorController : Object
-    {
-        internal readonly List<AnimationClip> m_Clips = new List<AnimationClip>();
-        public AnimationClip[] animationClips { get { return m_Clips.ToArray(); } }
-    }
-
-    public struct AnimatorStateInfo
-    {
-        internal string m_Name;
-        internal float m_Normalized, m_Length;
-        internal bool m_Loop;
-
-        public bool IsName(string name) { return m_Name == name || (m_Name != null && m_Name.EndsWith("." + name)); }
-        public float normalizedTime { get { return m_Normalized; } }
-        public float length { get { return m_Length; } }
-        public bool loop { get { return m_Loop; } }
-        public int shortNameHash { get { return Animator.StringToHash(m_Name); } }
-        public int fullPathHash { get { return Animator.StringToHash("Base Layer." + m_Name); } }
-        public float speed { get { return 1f; } }
-    }
-
     /// <summary>Animator: Play(state) runs the clip that the host added under that name; its events are
     /// sent with SendMessage to the object's scripts when the clip's time passes them.</summary>
     public class Animator : Behaviour
     {
-        [SerializeField] RuntimeAnimatorController m_Controller;
         [SerializeField] float m_Speed = 1f;
         [SerializeField] AnimatorUpdateMode m_UpdateMode;
         [SerializeField] Dictionary<string, AnimationClip> m_Clips = new Dictionary<string, AnimationClip>();
@@ -250,14 +212,7 @@ namespace UnityEngine
         [NonSerialized] float m_Time;
         [NonSerialized] bool m_Running;
 
-        public RuntimeAnimatorController runtimeAnimatorController { get { return m_Controller; } set { m_Controller = value; } }
         public float speed { get { return m_Speed; } set { m_Speed = value; } }
-        public AnimatorUpdateMode updateMode { get { return m_UpdateMode; } set { m_UpdateMode = value; } }
-        public AnimatorCullingMode cullingMode { get; set; }
-        public bool applyRootMotion { get; set; }
-        public bool isInitialized { get { return m_Live; } }
-        public int layerCount { get { return 1; } }
-        public bool hasBoundPlayables { get { return m_Clips.Count > 0; } }
 
         /// <summary>Host: a state named name whose clip lasts length seconds and sends fn at each time.</summary>
         public void AddClip(string name, float length, params (float time, string fn)[] events)
@@ -306,37 +261,12 @@ namespace UnityEngine
                 if (StringToHash(n) == stateNameHash) { Play(n, layer, normalizedTime); return; }
         }
 
-        public void PlayInFixedTime(string stateName) { Play(stateName); }
         public void CrossFade(string stateName, float normalizedTransitionDuration) { Play(stateName); }
         public void CrossFade(string stateName, float normalizedTransitionDuration, int layer) { Play(stateName); }
-        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration) { Play(stateName); }
 
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-        {
-            AnimationClip clip = null;
-            if (m_State != null) m_Clips.TryGetValue(m_State, out clip);
-            float len = clip == null ? 0f : clip.length;
-            return new AnimatorStateInfo
-            {
-                m_Name = m_State,
-                m_Length = len,
-                m_Loop = clip != null && clip.isLooping,
-                m_Normalized = len > 0f ? m_Time / len : 1f,
-            };
-        }
-
-        public bool IsInTransition(int layerIndex) { return false; }
-
-        public void SetTrigger(string name) { m_Params[name] = true; }
-        public void ResetTrigger(string name) { m_Params.Remove(name); }
-        public void SetBool(string name, bool value) { m_Params[name] = value; }
-        public bool GetBool(string name) { object v; return m_Params.TryGetValue(name, out v) && v is bool && (bool)v; }
         public void SetFloat(string name, float value) { m_Params[name] = value; }
         public void SetFloat(string name, float value, float dampTime, float deltaTime) { m_Params[name] = value; }
         public float GetFloat(string name) { object v; return m_Params.TryGetValue(name, out v) && v is float ? (float)v : 0f; }
-        public void SetInteger(string name, int value) { m_Params[name] = value; }
-        public int GetInteger(string name) { object v; return m_Params.TryGetValue(name, out v) && v is int ? (int)v : 0; }
-        public void Rebind() { m_State = null; m_Running = false; m_Time = 0f; }
         public void Update(float deltaTime) { Advance(deltaTime); }
 
         internal override bool EngineTick()

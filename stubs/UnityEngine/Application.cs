@@ -20,8 +20,6 @@ namespace UnityEngine
         LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
     }
 
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-
     public static class Application
     {
         /// <summary>The folder named by GAME_DATA_DIR (default ./userdata), read at each access.</summary>
@@ -38,23 +36,11 @@ namespace UnityEngine
         }
 
         public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
-        public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
-        public static string temporaryCachePath { get { return Path.Combine(persistentDataPath, "cache"); } }
         public static string identifier { get { return "com.standin.game"; } }
-        public static string bundleIdentifier { get { return identifier; } }
-        public static string productName { get { return "Game"; } }
-        public static string companyName { get { return "Stand-in"; } }
         public static string version { get { return "1.0"; } }
-        public static string unityVersion { get { return "2019.4.0f1"; } }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return false; } }
-        public static bool isFocused { get { return true; } }
-        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
 
         public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 
@@ -88,13 +74,7 @@ namespace UnityEngine
             }
         }
 
-        public static string deviceModel { get { return "Stand-in Device"; } }
         public static string deviceName { get { return "stand-in"; } }
-        public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
-        public static int systemMemorySize { get { return 4096; } }
-        public static int processorCount { get { return Environment.ProcessorCount; } }
-        public static string graphicsDeviceName { get { return "Stand-in GPU"; } }
-        public static bool supportsShadows { get { return true; } }
     }
 
     public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
@@ -103,21 +83,7 @@ namespace UnityEngine
     {
         public static int width { get { return 1280; } }
         public static int height { get { return 720; } }
-        public static float dpi { get { return 96f; } }
-        public static bool fullScreen { get; set; }
-        public static int sleepTimeout { get; set; }
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static bool autorotateToPortrait { get; set; }
-        public static bool autorotateToPortraitUpsideDown { get; set; }
-        public static bool autorotateToLandscapeLeft { get; set; } = true;
-        public static bool autorotateToLandscapeRight { get; set; } = true;
-        public static void SetResolution(int w, int h, bool full) { fullScreen = full; }
-    }
-
-    public static class SleepTimeout
-    {
-        public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     /// <summary>Two quality levels: 0 "Low", 1 "High" (the starting level).</summary>
@@ -141,10 +107,6 @@ namespace UnityEngine
         public static void IncreaseLevel(bool applyExpensiveChanges) { SetQualityLevel(s_Level + 1); }
         public static void DecreaseLevel() { DecreaseLevel(false); }
         public static void DecreaseLevel(bool applyExpensiveChanges) { SetQualityLevel(s_Level - 1); }
-
-        public static int vSyncCount { get; set; }
-        public static int antiAliasing { get; set; }
-        public static float shadowDistance { get; set; } = 50f;
 
         internal static void ResetState() { s_Level = 1; }
     }

@@ -3,8 +3,6 @@ using System;
 
 namespace UnityEngine
 {
-    public enum AudioDataLoadState { Unloaded = 0, Loading = 1, Loaded = 2, Failed = 3 }
-    public enum AudioRolloffMode { Logarithmic = 0, Linear = 1, Custom = 2 }
 
     public sealed class AudioClip : Object
     {
@@ -17,8 +15,6 @@ namespace UnityEngine
         public int channels { get { return m_Channels; } }
         public int frequency { get { return m_Frequency; } }
         public float length { get { return m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0f; } }
-        public AudioDataLoadState loadState { get { return AudioDataLoadState.Loaded; } }
-        public bool preloadAudioData { get { return true; } }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
@@ -55,9 +51,6 @@ namespace UnityEngine
             for (int i = 0; i < data.Length; i++) m_Data[(start + i) % m_Data.Length] = data[i];
             return true;
         }
-
-        public bool LoadAudioData() { return true; }
-        public bool UnloadAudioData() { return true; }
     }
 
     public sealed class AudioSource : Behaviour
@@ -66,7 +59,6 @@ namespace UnityEngine
         [SerializeField] float m_Volume = 1f;
         [SerializeField] float m_Pitch = 1f;
         [SerializeField] bool m_Loop;
-        [SerializeField] bool m_Mute;
         [SerializeField] bool m_PlayOnAwake = true;
 
         [NonSerialized] bool m_Playing, m_Paused;
@@ -76,18 +68,9 @@ namespace UnityEngine
         public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
         public float pitch { get { return m_Pitch; } set { m_Pitch = value; } }
         public bool loop { get { return m_Loop; } set { m_Loop = value; } }
-        public bool mute { get { return m_Mute; } set { m_Mute = value; } }
         public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
-        public float spatialBlend { get; set; }
-        public float panStereo { get; set; }
-        public float minDistance { get; set; } = 1f;
         public float maxDistance { get; set; } = 500f;
         public int priority { get; set; } = 128;
-        public bool ignoreListenerPause { get; set; }
-        public bool ignoreListenerVolume { get; set; }
-        public bool bypassEffects { get; set; }
-        public float dopplerLevel { get; set; } = 1f;
-        public AudioRolloffMode rolloffMode { get; set; }
 
         static double Now { get { return Time.s_UnscaledTime; } }
 
@@ -139,8 +122,6 @@ namespace UnityEngine
         }
 
         public void Play(ulong delay) { Play(); }
-        public void PlayDelayed(float delay) { Play(); m_StartedAt = Now + delay; }
-        public void PlayScheduled(double time) { Play(); }
 
         public void Stop()
         {
@@ -154,13 +135,6 @@ namespace UnityEngine
             if (m_Paused) return;
             m_Paused = true;
             m_PausedAt = Now;
-        }
-
-        public void UnPause()
-        {
-            if (!m_Paused) return;
-            m_Paused = false;
-            m_StartedAt += Now - m_PausedAt;
         }
 
         public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
@@ -242,13 +216,6 @@ namespace UnityEngine
             if (!Known(deviceName) || !s_Recording || s_Clip == null) return false;
             if (!s_Loop && Time.s_UnscaledTime - s_StartedAt >= s_Clip.length) s_Recording = false;
             return s_Recording;
-        }
-
-        public static int GetPosition(string deviceName)
-        {
-            if (!IsRecording(deviceName)) return 0;
-            long pos = (long)((Time.s_UnscaledTime - s_StartedAt) * s_Clip.frequency);
-            return s_Clip.samples == 0 ? 0 : (int)(s_Loop ? pos % s_Clip.samples : Math.Min(pos, s_Clip.samples));
         }
 
         /// <summary>Any frequency (0, 0), as Unity reports for a device without limits.</summary>

@@ -4,18 +4,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-
     public class Camera : Behaviour
     {
         [SerializeField] float m_FieldOfView = 60f;
-        [SerializeField] float m_Near = 0.3f, m_Far = 1000f;
         [SerializeField] bool m_Orthographic;
         [SerializeField] float m_OrthographicSize = 5f;
         [SerializeField] Rect m_Rect = new Rect(0f, 0f, 1f, 1f);
         [SerializeField] float m_Depth;
-        [SerializeField] int m_CullingMask = -1;
-        [SerializeField] CameraClearFlags m_ClearFlags = CameraClearFlags.Skybox;
         [SerializeField] Color m_Background = new Color(0.19f, 0.3f, 0.47f, 0f);
         [NonSerialized] float m_Aspect = -1f;
 
@@ -54,22 +49,11 @@ namespace UnityEngine
             }
         }
 
-        public static int allCamerasCount { get { return allCameras.Length; } }
-
-        public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
-        public float nearClipPlane { get { return m_Near; } set { m_Near = value; } }
-        public float farClipPlane { get { return m_Far; } set { m_Far = value; } }
         public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
         public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
         public Rect rect { get { return m_Rect; } set { m_Rect = value; } }
         public float depth { get { return m_Depth; } set { m_Depth = value; } }
-        public int cullingMask { get { return m_CullingMask; } set { m_CullingMask = value; } }
-        public CameraClearFlags clearFlags { get { return m_ClearFlags; } set { m_ClearFlags = value; } }
         public Color backgroundColor { get { return m_Background; } set { m_Background = value; } }
-        public bool useOcclusionCulling { get; set; } = true;
-        public bool allowHDR { get; set; }
-        public Texture targetTexture { get; set; }
-        public int eventMask { get; set; } = -1;
 
         public Rect pixelRect
         {
@@ -79,16 +63,12 @@ namespace UnityEngine
 
         public int pixelWidth { get { return (int)pixelRect.width; } }
         public int pixelHeight { get { return (int)pixelRect.height; } }
-        public int scaledPixelWidth { get { return pixelWidth; } }
-        public int scaledPixelHeight { get { return pixelHeight; } }
 
         public float aspect
         {
             get { return m_Aspect > 0f ? m_Aspect : (pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f); }
             set { m_Aspect = value; }
         }
-
-        public void ResetAspect() { m_Aspect = -1f; }
 
         // camera space: x right, y up, z forward (distance in front of the camera)
         Vector3 ToCamera(Vector3 world)
@@ -156,6 +136,5 @@ namespace UnityEngine
         public float intensity { get { return m_Intensity; } set { m_Intensity = value; } }
         public float range { get { return m_Range; } set { m_Range = value; } }
         public LightShadows shadows { get { return m_Shadows; } set { m_Shadows = value; } }
-        public float shadowStrength { get; set; } = 1f;
     }
 }

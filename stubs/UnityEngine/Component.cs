@@ -89,8 +89,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled { get { return m_Live; } }
-
         internal override bool WantsLive { get { return m_Enabled; } }
     }
 
@@ -98,9 +96,6 @@ namespace UnityEngine
     {
         [NonSerialized] internal bool m_Started;
         [NonSerialized] internal ScriptInfo m_Info;
-
-        public bool useGUILayout { get; set; } = true;
-        public bool runInEditMode { get; set; }
 
         internal ScriptInfo Info { get { return m_Info ?? (m_Info = ScriptInfo.Get(GetType())); } }
 
@@ -152,12 +147,10 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, routine); }
         public void StopCoroutine(Coroutine routine) { Coroutines.Stop(routine); }
         public void StopCoroutine(string methodName) { Coroutines.Stop(this, methodName); }
-        public void StopAllCoroutines() { Coroutines.StopAll(this); }
 
         // ---- Invoke ----
 
         public void Invoke(string methodName, float time) { Invokes.Add(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Invokes.Add(this, methodName, time, repeatRate); }
         public void CancelInvoke() { Invokes.Cancel(this, null); }
         public void CancelInvoke(string methodName) { Invokes.Cancel(this, methodName); }
         public bool IsInvoking() { return Invokes.IsInvoking(this, null); }

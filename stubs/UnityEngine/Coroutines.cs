@@ -65,7 +65,6 @@ namespace UnityEngine
         bool m_Done;
         public bool isDone { get { return m_Done; } }
         public float progress { get { return m_Done ? 1f : 0.9f; } }
-        public bool allowSceneActivation { get; set; } = true;
         public int priority { get; set; }
         public event Action<AsyncOperation> completed;
 

@@ -145,7 +145,6 @@ namespace UnityEngine
         public static void Box(Rect position, string text) { Draw(text); }
         public static void Box(Rect position, string text, GUIStyle style) { Draw(text); }
         public static void Box(Rect position, GUIContent content) { Draw(content == null ? "" : content.text); }
-        public static void DrawTexture(Rect position, Texture image) { }
         public static bool Button(Rect position, string text) { return Consume(text); }
         public static bool Button(Rect position, string text, GUIStyle style) { return Consume(text); }
         public static bool Button(Rect position, GUIContent content) { return Consume(content == null ? "" : content.text); }
@@ -153,20 +152,11 @@ namespace UnityEngine
         public static bool Toggle(Rect position, bool value, string text) { return Consume(text) ? !value : value; }
         public static string TextField(Rect position, string text) { Draw(text); return text; }
         public static string TextField(Rect position, string text, int maxLength) { Draw(text); return text; }
-        public static void BeginGroup(Rect position) { }
-        public static void EndGroup() { }
         public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { return scrollPosition; }
         public static void EndScrollView() { }
-        public static Rect Window(int id, Rect clientRect, GUI.WindowFunction func, string text)
-        {
-            Draw(text);
-            if (func != null) func(id);
-            return clientRect;
-        }
         public static void DragWindow() { }
         public static void DragWindow(Rect position) { }
 
-        public delegate void WindowFunction(int id);
     }
 
     public static class GUILayout
@@ -190,19 +180,13 @@ namespace UnityEngine
         public static bool Button(GUIContent content, params GUILayoutOption[] options) { return GUI.Consume(content == null ? "" : content.text); }
         public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return GUI.Consume(text) ? !value : value; }
         public static string TextField(string text, params GUILayoutOption[] options) { GUI.Draw(text); return text; }
-        public static string TextArea(string text, params GUILayoutOption[] options) { GUI.Draw(text); return text; }
-        public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) { return value; }
         public static void Space(float pixels) { }
-        public static void FlexibleSpace() { }
         public static void BeginHorizontal(params GUILayoutOption[] options) { }
         public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) { }
-        public static void EndHorizontal() { }
         public static void BeginVertical(params GUILayoutOption[] options) { }
         public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { }
-        public static void EndVertical() { }
         public static void BeginArea(Rect screenRect) { }
         public static void BeginArea(Rect screenRect, string text) { GUI.Draw(text); }
-        public static void EndArea() { }
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
         public static void EndScrollView() { }
     }

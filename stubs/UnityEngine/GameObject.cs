@@ -302,21 +302,11 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
         public static GameObject FindGameObjectWithTag(string tag)
         {
             foreach (GameObject go in Engine.AllGameObjects())
                 if (go.activeInHierarchy && go.m_Tag == tag) return go;
             return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> r = new List<GameObject>();
-            foreach (GameObject go in Engine.AllGameObjects())
-                if (go.activeInHierarchy && go.m_Tag == tag) r.Add(go);
-            return r.ToArray();
         }
     }
 }

@@ -28,10 +28,7 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
         public TouchType type { get; set; }
         public float pressure { get; set; }
@@ -65,9 +62,6 @@ namespace UnityEngine
         {
             lock (_lock) s_Touches = touches == null ? new Touch[0] : (Touch[])touches.Clone();
         }
-
-        /// <summary>Host: the mouse position in screen pixels.</summary>
-        public static void SetMousePosition(Vector3 position) { mousePosition = position; }
 
         internal static void BeginFrame()
         {
@@ -117,9 +111,6 @@ namespace UnityEngine
             return Enum.TryParse(name, true, out k) ? k : KeyCode.None;
         }
 
-        public static bool anyKey { get { lock (_lock) return s_Held.Count > 0; } }
-        public static bool anyKeyDown { get { lock (_lock) return s_Down.Count > 0; } }
-
         public static float GetAxisRaw(string axisName)
         {
             switch (axisName)
@@ -134,30 +125,10 @@ namespace UnityEngine
             return 0f;
         }
 
-        public static float GetAxis(string axisName) { return GetAxisRaw(axisName); }
-
-        public static bool GetButton(string buttonName) { return GetAxisRaw(buttonName) != 0f; }
-        public static bool GetButtonDown(string buttonName)
-        {
-            return buttonName == "Fire1" ? GetKeyDown(KeyCode.LeftControl) || GetKeyDown(KeyCode.Mouse0) : buttonName == "Jump" && GetKeyDown(KeyCode.Space);
-        }
-        public static bool GetButtonUp(string buttonName)
-        {
-            return buttonName == "Fire1" ? GetKeyUp(KeyCode.LeftControl) || GetKeyUp(KeyCode.Mouse0) : buttonName == "Jump" && GetKeyUp(KeyCode.Space);
-        }
-
-        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-
         public static Vector3 mousePosition { get; private set; }
-        public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
-        public static bool mousePresent { get { return true; } }
 
         public static int touchCount { get { lock (_lock) return s_Touches.Length; } }
         public static Touch[] touches { get { lock (_lock) return (Touch[])s_Touches.Clone(); } }
-        public static bool touchSupported { get { return true; } }
-        public static bool multiTouchEnabled { get; set; } = true;
 
         public static Touch GetTouch(int index)
         {
@@ -167,9 +138,5 @@ namespace UnityEngine
                 return s_Touches[index];
             }
         }
-
-        public static Vector3 acceleration { get { return Vector3.zero; } }
-        public static string inputString { get { return ""; } }
-        public static void ResetInputAxes() { lock (_lock) { s_Held.Clear(); s_Down.Clear(); s_Up.Clear(); } }
     }
 }

@@ -87,21 +87,5 @@ namespace UnityEngine
                 throw new ArgumentException("JSON parse error: " + e.Message, e);
             }
         }
-
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (string.IsNullOrEmpty(json) || objectToOverwrite == null) return;
-            object fresh = FromJson(json, objectToOverwrite.GetType());
-            if (fresh == null) return;
-            using (JsonDocument doc = JsonDocument.Parse(json))
-            {
-                for (Type t = objectToOverwrite.GetType(); t != null && t != typeof(object); t = t.BaseType)
-                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    {
-                        JsonElement unused;
-                        if (!f.IsInitOnly && doc.RootElement.TryGetProperty(f.Name, out unused)) f.SetValue(objectToOverwrite, f.GetValue(fresh));
-                    }
-            }
-        }
     }
 }

@@ -4,12 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum HideFlags
-    {
-        None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8,
-        DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61
-    }
-
     public class Object
     {
         static int _nextId;
@@ -17,7 +11,6 @@ namespace UnityEngine
         [NonSerialized] internal bool destroyed;
         [NonSerialized] internal int instanceId;
         [NonSerialized] internal string m_Name;
-        [NonSerialized] HideFlags m_HideFlags;
 
         public Object()
         {
@@ -29,8 +22,6 @@ namespace UnityEngine
             get { return m_Name ?? ""; }
             set { m_Name = value; }
         }
-
-        public HideFlags hideFlags { get { return m_HideFlags; } set { m_HideFlags = value; } }
 
         public int GetInstanceID() { return instanceId; }
 

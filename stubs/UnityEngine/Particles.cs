@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public enum ParticleSystemCurveMode { Constant = 0, Curve = 1, TwoCurves = 2, TwoConstants = 3 }
     public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }
-    public enum ParticleSystemSimulationSpace { Local = 0, World = 1, Custom = 2 }
 
     public sealed class ParticleSystem : Component
     {
@@ -23,8 +22,6 @@ namespace UnityEngine
             public float constantMin { get { return m_Min; } set { m_Min = value; } }
             public float constantMax { get { return m_Max; } set { m_Max = value; } }
 
-            public float Evaluate(float time) { return m_Max; }
-
             public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
         }
 
@@ -37,8 +34,6 @@ namespace UnityEngine
             public MinMaxGradient(Color min, Color max) { m_Min = min; m_Max = max; }
 
             public Color color { get { return m_Max; } set { m_Min = value; m_Max = value; } }
-            public Color colorMin { get { return m_Min; } set { m_Min = value; } }
-            public Color colorMax { get { return m_Max; } set { m_Max = value; } }
 
             public static implicit operator MinMaxGradient(Color color) { return new MinMaxGradient(color); }
         }
@@ -60,8 +55,6 @@ namespace UnityEngine
             public MinMaxCurve count { get { return m_Count; } set { m_Count = value; } }
             public short minCount { get { return (short)m_Count.constantMin; } set { m_Count.constantMin = value; } }
             public short maxCount { get { return (short)m_Count.constantMax; } set { m_Count.constantMax = value; } }
-            public int cycleCount { get { return m_Cycles; } set { m_Cycles = value; } }
-            public float repeatInterval { get { return m_Interval; } set { m_Interval = value; } }
         }
 
         public struct MainModule
@@ -73,17 +66,8 @@ namespace UnityEngine
             public bool loop { get { return m_PS.m_Loop; } set { m_PS.m_Loop = value; } }
             public bool playOnAwake { get { return m_PS.m_PlayOnAwake; } set { m_PS.m_PlayOnAwake = value; } }
             public MinMaxCurve startSize { get { return m_PS.m_StartSize; } set { m_PS.m_StartSize = value; } }
-            public float startSizeMultiplier { get { return m_PS.m_StartSize.constant; } set { m_PS.m_StartSize.constant = value; } }
             public MinMaxCurve startLifetime { get { return m_PS.m_StartLifetime; } set { m_PS.m_StartLifetime = value; } }
-            public MinMaxCurve startSpeed { get { return m_PS.m_StartSpeed; } set { m_PS.m_StartSpeed = value; } }
-            public MinMaxCurve startDelay { get { return m_PS.m_StartDelay; } set { m_PS.m_StartDelay = value; } }
-            public MinMaxCurve startRotation { get { return m_PS.m_StartRotation; } set { m_PS.m_StartRotation = value; } }
             public MinMaxGradient startColor { get { return m_PS.m_StartColor; } set { m_PS.m_StartColor = value; } }
-            public MinMaxCurve gravityModifier { get { return m_PS.m_Gravity; } set { m_PS.m_Gravity = value; } }
-            public float simulationSpeed { get { return m_PS.m_SimSpeed; } set { m_PS.m_SimSpeed = value; } }
-            public bool useUnscaledTime { get { return m_PS.m_Unscaled; } set { m_PS.m_Unscaled = value; } }
-            public int maxParticles { get { return m_PS.m_MaxParticles; } set { m_PS.m_MaxParticles = value; } }
-            public ParticleSystemSimulationSpace simulationSpace { get { return m_PS.m_Space; } set { m_PS.m_Space = value; } }
         }
 
         public struct EmissionModule
@@ -92,9 +76,6 @@ namespace UnityEngine
             internal EmissionModule(ParticleSystem ps) { m_PS = ps; }
 
             public bool enabled { get { return m_PS.m_EmissionEnabled; } set { m_PS.m_EmissionEnabled = value; } }
-            public MinMaxCurve rateOverTime { get { return m_PS.m_Rate; } set { m_PS.m_Rate = value; } }
-            public float rateOverTimeMultiplier { get { return m_PS.m_Rate.constant; } set { m_PS.m_Rate.constant = value; } }
-            public MinMaxCurve rateOverDistance { get { return m_PS.m_RateDistance; } set { m_PS.m_RateDistance = value; } }
             public int burstCount
             {
                 get { return m_PS.m_Bursts.Length; }
@@ -108,16 +89,6 @@ namespace UnityEngine
                 m_PS.m_Bursts = new Burst[Math.Max(0, size)];
                 if (bursts != null) Array.Copy(bursts, m_PS.m_Bursts, Math.Min(size, bursts.Length));
             }
-
-            public int GetBursts(Burst[] bursts)
-            {
-                int n = Math.Min(bursts.Length, m_PS.m_Bursts.Length);
-                Array.Copy(m_PS.m_Bursts, bursts, n);
-                return n;
-            }
-
-            public Burst GetBurst(int index) { return m_PS.m_Bursts[index]; }
-            public void SetBurst(int index, Burst burst) { m_PS.m_Bursts[index] = burst; }
         }
 
         [SerializeField] float m_Duration = 5f;
@@ -125,18 +96,10 @@ namespace UnityEngine
         [SerializeField] bool m_PlayOnAwake = true;
         [SerializeField] MinMaxCurve m_StartSize = 1f;
         [SerializeField] MinMaxCurve m_StartLifetime = 5f;
-        [SerializeField] MinMaxCurve m_StartSpeed = 5f;
-        [SerializeField] MinMaxCurve m_StartDelay = 0f;
-        [SerializeField] MinMaxCurve m_StartRotation = 0f;
         [SerializeField] MinMaxGradient m_StartColor = Color.white;
-        [SerializeField] MinMaxCurve m_Gravity = 0f;
         [SerializeField] float m_SimSpeed = 1f;
         [SerializeField] bool m_Unscaled;
-        [SerializeField] int m_MaxParticles = 1000;
-        [SerializeField] ParticleSystemSimulationSpace m_Space;
         [SerializeField] bool m_EmissionEnabled = true;
-        [SerializeField] MinMaxCurve m_Rate = 10f;
-        [SerializeField] MinMaxCurve m_RateDistance = 0f;
         [SerializeField] Burst[] m_Bursts = new Burst[0];
 
         [NonSerialized] bool m_Playing, m_Paused, m_Emitting;
@@ -171,13 +134,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isEmitting { get { return isPlaying && m_Emitting && (m_Loop || Elapsed < m_Duration); } }
-        public bool isStopped { get { return !m_Paused && !isPlaying; } }
-        public bool isPaused { get { return m_Paused; } }
-        public int particleCount { get { return isPlaying ? 1 : 0; } }
-        public bool useAutoRandomSeed { get; set; } = true;
-        public uint randomSeed { get; set; }
-
         public float time
         {
             get { float t = Elapsed; return m_Loop ? t % Math.Max(m_Duration, 0.0001f) : Math.Min(t, m_Duration); }
@@ -190,9 +146,6 @@ namespace UnityEngine
         public float startSize { get { return m_StartSize.constant; } set { m_StartSize = value; } }
         public Color startColor { get { return m_StartColor.color; } set { m_StartColor = value; } }
         public float startLifetime { get { return m_StartLifetime.constant; } set { m_StartLifetime = value; } }
-        public float playbackSpeed { get { return m_SimSpeed; } set { m_SimSpeed = value; } }
-        public bool enableEmission { get { return m_EmissionEnabled; } set { m_EmissionEnabled = value; } }
-        public float emissionRate { get { return m_Rate.constant; } set { m_Rate = value; } }
 
         ParticleSystem[] Family(bool withChildren)
         {
@@ -251,11 +204,6 @@ namespace UnityEngine
         public void Clear() { Clear(true); }
         public void Clear(bool withChildren) { }
 
-        public void Emit(int count)
-        {
-            if (!m_Playing) { m_Playing = true; m_Emitting = false; m_SimTime = 0f; m_StartedAt = Clock; m_StopAt = m_StartLifetime.constantMax; }
-        }
-
         public bool IsAlive() { return IsAlive(true); }
         public bool IsAlive(bool withChildren)
         {
@@ -296,5 +244,4 @@ namespace UnityEngine
         }
     }
 
-    public sealed class ParticleSystemRenderer : Renderer { }
 }

@@ -94,20 +94,6 @@ namespace UnityEngine
             return e != null ? e.v : defaultValue;
         }
 
-        public static bool HasKey(string key)
-        {
-            lock (_lock) return Read().ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            lock (_lock)
-            {
-                Dictionary<string, Entry> d = Read();
-                if (d.Remove(key)) Write(d);
-            }
-        }
-
         public static void DeleteAll()
         {
             lock (_lock) Write(new Dictionary<string, Entry>());

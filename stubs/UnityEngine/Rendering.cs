@@ -25,11 +25,6 @@ namespace UnityEngine
                 return s;
             }
         }
-
-        public static int PropertyToID(string name) { return name == null ? 0 : name.GetHashCode(); }
-
-        public bool isSupported { get { return true; } }
-        public int maximumLOD { get; set; }
     }
 
     public class Material : Object
@@ -37,7 +32,6 @@ namespace UnityEngine
         [SerializeField] Shader m_Shader;
         [SerializeField] Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
         [SerializeField] Dictionary<string, float> m_Floats = new Dictionary<string, float>();
-        [SerializeField] Dictionary<string, Vector4> m_Vectors = new Dictionary<string, Vector4>();
         [SerializeField] Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
 
         public Material(Shader shader)
@@ -52,7 +46,6 @@ namespace UnityEngine
             m_Name = source.name;
             m_Colors = new Dictionary<string, Color>(source.m_Colors);
             m_Floats = new Dictionary<string, float>(source.m_Floats);
-            m_Vectors = new Dictionary<string, Vector4>(source.m_Vectors);
             m_Textures = new Dictionary<string, Texture>(source.m_Textures);
             renderQueue = source.renderQueue;
         }
@@ -61,14 +54,6 @@ namespace UnityEngine
         public int renderQueue { get; set; } = 2000;
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-        public Vector2 mainTextureOffset { get; set; }
-        public Vector2 mainTextureScale { get; set; } = Vector2.one;
-
-        public bool HasProperty(string name)
-        {
-            return m_Colors.ContainsKey(name) || m_Floats.ContainsKey(name) || m_Vectors.ContainsKey(name) || m_Textures.ContainsKey(name)
-                || name == "_Color" || name == "_MainTex";
-        }
 
         public void SetColor(string name, Color value) { m_Colors[name] = value; }
         public Color GetColor(string name) { Color c; return m_Colors.TryGetValue(name, out c) ? c : Color.white; }
@@ -76,22 +61,10 @@ namespace UnityEngine
         public float GetFloat(string name) { float f; return m_Floats.TryGetValue(name, out f) ? f : 0f; }
         public void SetInt(string name, int value) { m_Floats[name] = value; }
         public int GetInt(string name) { return (int)GetFloat(name); }
-        public void SetVector(string name, Vector4 value) { m_Vectors[name] = value; }
-        public Vector4 GetVector(string name) { Vector4 v; return m_Vectors.TryGetValue(name, out v) ? v : Vector4.zero; }
         public void SetTexture(string name, Texture value) { m_Textures[name] = value; }
         public Texture GetTexture(string name) { Texture t; return m_Textures.TryGetValue(name, out t) ? t : null; }
-        public void CopyPropertiesFromMaterial(Material mat)
-        {
-            m_Colors = new Dictionary<string, Color>(mat.m_Colors);
-            m_Floats = new Dictionary<string, float>(mat.m_Floats);
-            m_Vectors = new Dictionary<string, Vector4>(mat.m_Vectors);
-            m_Textures = new Dictionary<string, Texture>(mat.m_Textures);
-        }
-        public void EnableKeyword(string keyword) { }
-        public void DisableKeyword(string keyword) { }
     }
 
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
     public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7 }
 
@@ -101,9 +74,7 @@ namespace UnityEngine
 
         public virtual int width { get { return m_Width; } set { m_Width = value; } }
         public virtual int height { get { return m_Height; } set { m_Height = value; } }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
         public TextureWrapMode wrapMode { get; set; }
-        public int anisoLevel { get; set; } = 1;
     }
 
     public class Texture2D : Texture
@@ -120,8 +91,6 @@ namespace UnityEngine
         public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { this.format = format; }
 
         public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
-        public static Texture2D whiteTexture { get { Texture2D t = new Texture2D(4, 4); t.SetPixels(Fill(16, Color.white)); return t; } }
-        public static Texture2D blackTexture { get { Texture2D t = new Texture2D(4, 4); t.SetPixels(Fill(16, Color.black)); return t; } }
 
         static Color[] Fill(int n, Color c)
         {
@@ -130,12 +99,6 @@ namespace UnityEngine
             return a;
         }
 
-        public Color GetPixel(int x, int y) { return m_Pixels[Mathf.Clamp(y, 0, m_Height - 1) * m_Width + Mathf.Clamp(x, 0, m_Width - 1)]; }
-        public void SetPixel(int x, int y, Color color)
-        {
-            if (x >= 0 && y >= 0 && x < m_Width && y < m_Height) m_Pixels[y * m_Width + x] = color;
-        }
-        public Color[] GetPixels() { return (Color[])m_Pixels.Clone(); }
         public void SetPixels(Color[] colors) { Array.Copy(colors, m_Pixels, Math.Min(colors.Length, m_Pixels.Length)); }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
@@ -153,20 +116,8 @@ namespace UnityEngine
     {
         public Vector3[] vertices { get; set; } = new Vector3[0];
         public int[] triangles { get; set; } = new int[0];
-        public Vector3[] normals { get; set; } = new Vector3[0];
-        public Vector2[] uv { get; set; } = new Vector2[0];
         public Bounds bounds { get; set; } = new Bounds(Vector3.zero, Vector3.one);
-        public int vertexCount { get { return vertices.Length; } }
         public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; }
-        public void RecalculateNormals() { }
-        public void RecalculateBounds() { }
-    }
-
-    public sealed class MeshFilter : Component
-    {
-        [SerializeField] Mesh m_Mesh;
-        public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; } }
-        public Mesh mesh { get { return m_Mesh ?? (m_Mesh = new Mesh()); } set { m_Mesh = value; } }
     }
 
     public class Renderer : Component
@@ -176,11 +127,6 @@ namespace UnityEngine
         [NonSerialized] bool m_Instanced;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        public bool isVisible { get { return m_Enabled && m_Live; } }
-        public bool receiveShadows { get; set; } = true;
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public int sortingLayerID { get; set; }
 
         public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 
@@ -234,12 +180,4 @@ namespace UnityEngine
     }
 
     public class MeshRenderer : Renderer { }
-
-    public class SkinnedMeshRenderer : Renderer
-    {
-        [SerializeField] Mesh m_Mesh;
-        public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; } }
-        public Transform[] bones { get; set; } = new Transform[0];
-        public Transform rootBone { get; set; }
-    }
 }

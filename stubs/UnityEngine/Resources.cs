@@ -76,8 +76,6 @@ namespace UnityEngine
 
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
 
-        public static void UnloadAsset(Object assetToUnload) { }
-
         internal static void ResetState() { s_Assets.Clear(); }
     }
 
@@ -98,7 +96,6 @@ namespace UnityEngine
         }
 
         public byte[] bytes { get { return (byte[])m_Bytes.Clone(); } }
-        public long dataSize { get { return m_Bytes.Length; } }
 
         public override string ToString() { return text; }
     }

@@ -14,11 +14,8 @@ namespace UnityEngine.SceneManagement
         internal Scene(string name, int index) { m_Name = name; m_Index = index; }
 
         public string name { get { return m_Name ?? ""; } }
-        public int buildIndex { get { return m_Index; } }
         public string path { get { return m_Name == null ? "" : "Assets/Scenes/" + m_Name + ".unity"; } }
-        public bool isLoaded { get { return m_Name != null; } }
         public bool IsValid() { return m_Name != null; }
-        public int rootCount { get { return GetRootGameObjects().Length; } }
 
         public GameObject[] GetRootGameObjects()
         {
@@ -43,17 +40,7 @@ namespace UnityEngine.SceneManagement
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static event Action<Scene, Scene> activeSceneChanged;
 
-        public static int sceneCount { get { return s_Active.IsValid() ? 1 : 0; } }
-        public static int sceneCountInBuildSettings { get { return Engine._sceneOrder.Count; } }
-
         public static Scene GetActiveScene() { return s_Active; }
-
-        public static Scene GetSceneByName(string name)
-        {
-            return s_Active.name == name ? s_Active : default(Scene);
-        }
-
-        public static bool SetActiveScene(Scene scene) { return scene == s_Active; }
 
         /// <summary>Runs at the end of the frame: drops every root not kept by DontDestroyOnLoad, then the scene's builder.</summary>
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }

@@ -15,18 +15,8 @@ namespace UnityEngine
         public static double timeAsDouble { get { return s_InFixed ? s_FixedTime : s_Time; } }
         public static float deltaTime { get { return s_InFixed ? s_FixedDelta : s_Delta; } }
         public static float unscaledTime { get { return (float)(s_InFixed ? s_FixedUnscaledTime : s_UnscaledTime); } }
-        public static double unscaledTimeAsDouble { get { return s_InFixed ? s_FixedUnscaledTime : s_UnscaledTime; } }
         public static float unscaledDeltaTime { get { return s_InFixed ? s_FixedDelta : s_UnscaledDelta; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
-        public static float fixedTime { get { return (float)s_FixedTime; } }
-        public static float fixedUnscaledTime { get { return (float)s_FixedUnscaledTime; } }
-        public static float fixedUnscaledDeltaTime { get { return s_FixedDelta; } }
-        public static float realtimeSinceStartup { get { return (float)s_Realtime; } }
-        public static float timeSinceLevelLoad { get { return (float)(s_Time - s_LevelStart); } }
         public static int frameCount { get { return s_FrameCount; } }
-        public static int renderedFrameCount { get { return s_FrameCount; } }
-        public static bool inFixedTimeStep { get { return s_InFixed; } }
-        public static int captureFramerate { get; set; }
 
         public static float timeScale
         {

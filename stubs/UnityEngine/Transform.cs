@@ -75,11 +75,6 @@ namespace UnityEngine
             Engine.RefreshTree(m_GameObject);
         }
 
-        public void DetachChildren()
-        {
-            foreach (Transform c in m_Children.ToArray()) c.SetParent(null, true);
-        }
-
         public bool IsChildOf(Transform p)
         {
             for (Transform t = this; (object)t != null; t = t.m_Parent)
@@ -103,8 +98,6 @@ namespace UnityEngine
             return t;
         }
 
-        public Transform FindChild(string n) { return Find(n); }
-
         public int GetSiblingIndex()
         {
             return (object)m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this);
@@ -118,7 +111,6 @@ namespace UnityEngine
             list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
         }
 
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
         public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
@@ -176,12 +168,6 @@ namespace UnityEngine
         {
             get { return rotation * Vector3.up; }
             set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
-        }
-
-        public void SetPositionAndRotation(Vector3 p, Quaternion r)
-        {
-            position = p;
-            rotation = r;
         }
 
         // ---- conversions ----

@@ -258,7 +258,7 @@ namespace Assets.Game.Scripts.GameMode
         #region 基础
 
         /// <summary>
-        /// The mode starts paused with game time 0. The timers registered here tick only where a
+        /// The mode starts paused with game time 0 and time scale 1. The timers registered here tick only where a
         /// subclass calls gameTimerManager.Update. Both shown modes do that only while running and
         /// not paused.
         /// </summary>
@@ -267,6 +267,7 @@ namespace Assets.Game.Scripts.GameMode
             Debuger.Log("[BaseGameMode]:Awake======>");
             _Instance = this;
             _isPause = true;
+            Time.timeScale = 1;
             _gameTime = 0;
             // Counts whole seconds of play. Repeat count -1 keeps it registered until RemoveAll in
             // OnDestroy.
@@ -1020,8 +1021,8 @@ namespace Assets.Game.Scripts.GameMode
                 {
                     gbb.GetUIManager.OpenUI<Assets.Game.Scripts.UI.UITitle>("UITitle").Play(() =>
                     {
-                        gbb.GetUIManager.OpenUI<Assets.Game.Scripts.UI.UIGame>("UIGame").Reset();
                         Instance.StartGame();
+                        gbb.GetUIManager.OpenUI<Assets.Game.Scripts.UI.UIGame>("UIGame").Reset();
                     });
                 }
                 else

@@ -1,4 +1,5 @@
-// Stand-in for the gift-code server: answers from the code table in giftcodes.txt beside this assembly.
+// Stand-in for the gift-code server: answers from the code table in giftcodes.txt beside this assembly and keeps the
+// redeemed codes in giftcodes-used.txt in Application.persistentDataPath, as the server keeps them across restarts.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -8,14 +9,15 @@ namespace Services
     public static class GiftCodeService
     {
         public const string FILE_NAME = "giftcodes.txt";
+        public const string USED_FILE_NAME = "giftcodes-used.txt";
 
         private static Dictionary<string, string[]> _codes;
-        private static readonly HashSet<string> _used = new HashSet<string>();
+        private static HashSet<string> _used;
 
-        /// <summary>Tests: forgets which codes were redeemed and reads the table again.</summary>
+        /// <summary>Tests: forgets which codes were redeemed (and their file) and reads the table again.</summary>
         public static void Reset()
         {
-            _used.Clear();
+            File.Delete(usedPath());
             _codes = null;
         }
 
@@ -43,8 +45,8 @@ namespace Services
             }
             else
             {
-                if (entry[0] == "0")
-                    _used.Add(key);
+                if (entry[0] == "0" && _used.Add(key))
+                    File.AppendAllText(usedPath(), key + "\n");
                 callback(entry[0], entry[1]);
             }
         }
@@ -54,6 +56,7 @@ namespace Services
             if (_codes != null)
                 return _codes;
             _codes = new Dictionary<string, string[]>();
+            _used = new HashSet<string>(File.Exists(usedPath()) ? File.ReadAllLines(usedPath()) : new string[0]);
             string path = Path.Combine(Path.GetDirectoryName(typeof(GiftCodeService).Assembly.Location), "Services", FILE_NAME);
             if (!File.Exists(path))
                 return _codes;
@@ -68,6 +71,11 @@ namespace Services
                 _codes[parts[0].Trim().ToUpperInvariant()] = new string[] { parts[1].Trim(), parts.Length > 2 ? parts[2].Trim() : string.Empty };
             }
             return _codes;
+        }
+
+        private static string usedPath()
+        {
+            return Path.Combine(UnityEngine.Application.persistentDataPath, USED_FILE_NAME);
         }
     }
 }

@@ -42,6 +42,7 @@ namespace Game.Tests
             Host.Execute("press but_Exit");
             Host.Wait(4f);
             Assert.True(Match.Shown("UIStart"));
+            Assert.Equal(1f, Time.timeScale);
             Assert.Contains("\"controlMode\":0,", PlayerPrefs.GetString("_data"));
         }
 
@@ -50,9 +51,13 @@ namespace Game.Tests
         {
             BaseGameMode m = Match.Start(Match.Endless, d => { d.guid = 0; d.bestScore = 12; });
             Assert.Equal("CONTROL DIRECTION", Match.Label("lab_Guid_Tips00"));
+            Host.Wait(2f);
+            Assert.Equal(0, m.gameTime);
             Host.Execute("press but_Start");
             Assert.False(Match.Shown("pan_Guid"));
             Assert.Equal(3, Match.Data.guid);
+            Host.Wait(2f);
+            Assert.True(m.gameTime > 0);
 
             Assert.False(Match.Shown("lab_BestScore"));
             m.SetScore(2);

@@ -55,6 +55,7 @@ namespace Game.Tests
             Assert.NotNull(Host.Find("UITitle"));
 
             Host.Wait(6f);
+            Host.Press("but_Start");
             string clock = Label("lab_Time");
             Host.Wait(3f);
 

@@ -142,10 +142,7 @@ namespace Play
             GameObject rig = World.Inactive("LANMainCamera");
             rig.transform.position = new Vector3(0f, 25f, -15f);
             LANMainCamera lmc = rig.AddComponent<LANMainCamera>();
-            GameObject camObj = Placeholders.Child(rig.transform, "Main Camera");
-            camObj.tag = "MainCamera";
-            camObj.AddComponent<Camera>();
-            lmc.mainCamera = camObj.transform;
+            lmc.mainCamera = World.MainCamera(rig);
             lmc.cameraFollowHeightLimited = 5f;
             rig.SetActive(true);
 

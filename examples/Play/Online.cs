@@ -136,10 +136,7 @@ namespace Play
 
             GameObject rig = World.Inactive("TNetCameraManager");
             TNetCameraManager cm = rig.AddComponent<TNetCameraManager>();
-            GameObject camObj = Placeholders.Child(rig.transform, "Main Camera");
-            camObj.tag = "MainCamera";
-            camObj.AddComponent<Camera>();
-            cm.mainCamera = camObj.transform;
+            cm.mainCamera = World.MainCamera(rig);
             cm.cameraFollowHeightLimited = 5f;
             rig.SetActive(true);
 

@@ -261,10 +261,7 @@ namespace Play
             rig.transform.position = new Vector3(0f, 25f, -30f);
             rig.transform.rotation = Quaternion.Euler(40f, 0f, 0f);
             CameraManager cm = rig.AddComponent<CameraManager>();
-            GameObject camObj = Placeholders.Child(rig.transform, "Main Camera");
-            camObj.tag = "MainCamera";
-            camObj.AddComponent<Camera>();
-            cm.mainCamera = camObj.transform;
+            cm.mainCamera = MainCamera(rig);
             cm.center = Vector3.zero;
             cm.rotateSpeed = 10f;
             cm.cameraFollowHeightLimited = 5f;
@@ -423,6 +420,15 @@ namespace Play
             GameObject go = new GameObject(name);
             go.SetActive(false);
             return go;
+        }
+
+        /// <summary>The tagged "Main Camera" child of a camera rig, as the camera managers of every map have it.</summary>
+        public static Transform MainCamera(GameObject rig)
+        {
+            GameObject camObj = Placeholders.Child(rig.transform, "Main Camera");
+            camObj.tag = "MainCamera";
+            camObj.AddComponent<Camera>();
+            return camObj.transform;
         }
     }
 }

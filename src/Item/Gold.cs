@@ -22,7 +22,7 @@ namespace Assets.Game.Scripts.Item
         #region MonoBehaviour
         private void FixedUpdate()
         {
-            if (BaseGameMode.Instance.isPause)
+            if (BaseGameMode.Instance == null || BaseGameMode.Instance.isPause)
                 return;
 
             // Speed grows by 20 per second so a coin always catches up.

@@ -259,7 +259,7 @@ namespace Assets.Game.Scripts.TNetGame
         protected void OnLeaveChannel(int channelID)
         {
             Debuger.Log("[TNetGameManager]:OnLeaveChannel: channelID=" + channelID);
-            if (TNManager.canUseUDP)
+            if (!TNManager.canUseUDP)
             {
                 TNManager.noDelay = false;
             }

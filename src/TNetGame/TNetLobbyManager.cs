@@ -117,7 +117,7 @@ namespace Assets.Game.Scripts.TNetGame
         public void JoinRoom(TNet.ServerList.Entry entry)
         {
             //连接到服务器
-            TNet.TNManager.Connect(entry.internalAddress, entry.internalAddress);
+            TNet.TNManager.Connect(entry.externalAddress, entry.internalAddress);
         }
 
         /// <summary>

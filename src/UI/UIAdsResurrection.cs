@@ -82,6 +82,11 @@ namespace Assets.Game.Scripts.UI
                 but_VideoAd.SetActive(false);
                 RaldaZoAdsHelper.Instance.ShowVideoAd(1004, (result, error, rewards) =>
                 {
+                    // Closed while the ad was pending: the close has run the fail callback already.
+                    if (myGameObject == null)
+                    {
+                        return;
+                    }
                     if (result)
                     {
                         setSuccess();

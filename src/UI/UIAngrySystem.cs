@@ -163,6 +163,7 @@ namespace Assets.Game.Scripts.UI
                 {
                     // 这是为了第一次的时候特效太慢了
                     par_Click.Simulate(0.0f, true, true);
+                    par_Click.Play();
                 }
 
                 gbb.GetSoundManager.PlayEF(GlobalRes.Instance.Sound_Angry_Click, 1f, 1f);

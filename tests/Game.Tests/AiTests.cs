@@ -56,6 +56,14 @@ namespace Game.Tests
             Assert.True(Match.Until(() => item == null, 6f));
             c.ReleaseBuff();
 
+            // The next item lies off the map, so no complete path: the computer gives it up on its next step.
+            item = Object.Instantiate(GlobalRes.Instance.Prefab_Item, new Vector3(200f, 1f, 0f), Quaternion.identity);
+            c.fsmSystem.currentState = c.fsmSystem.GetState(StateID.Wait);
+            c.PerformTransition(TransitionID.DiscoveryItem);
+            c.FixedTick(Time.fixedDeltaTime);
+            Assert.Equal(StateID.Wait, c.fsmSystem.currentState.ID);
+            Object.Destroy(item);
+
             // Reverse: insane until it wears off.
             new Reverse(c);
             Assert.Equal(StateID.Insanity, c.fsmSystem.currentState.ID);

@@ -196,6 +196,12 @@ namespace Game.Tests
             Assert.True(Match.Until(() => stone == null, 20f));
             Assert.True((bird.transform.position - birdAt).magnitude > 5f);
 
+            // A bird on the very spot of another is pushed by the rest of its group only.
+            GroupObject twin = Match.All<GroupObject>()[1];
+            twin.transform.position = bird.transform.position;
+            bird.perception.groupObjects.Add(twin);
+            Assert.False(float.IsNaN(bird.separation.Velocity().x));
+
             // The force zone pushes; a fast car breaks the crate.
             GameObject zone = GameObject.Find("ForceZone");
             Match.Place(cs[1], zone.transform.position + new Vector3(0f, -0.9f, 0f));

@@ -480,6 +480,33 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void UnderReverseTheCarTurnsAwayFromAJoystickHeldStillAndHoldsThatHeading()
+        {
+            Alone(TNetGameMode.MeleeMode, TNetTeamColor.Red);
+            try
+            {
+                // The joystick reports only when the finger moves; under Reverse the car must still turn the other way.
+                TNetPlayer car = TNetPlayer.LocalPlayer;
+                car.SetCurrentBuffID(Assets.Game.Scripts.TNetGame.Game.Player.Buff.BuffID.Reverse);
+                Host.Execute("press joystick down");
+                Host.Execute("drag joystick 40 0");
+                Host.Wait(3f);
+                Assert.InRange(car.controller.myRigidbody.rotation.eulerAngles.y, 260f, 280f);
+                Assert.Equal(new Vector3(1f, 0f, 0f), TNetInput.JOYSTICK_DIRECTION);
+                // Once there it rests: a heading a little to either side gets a little torque, not the full one.
+                for (int i = 0; i < 30; i++)
+                {
+                    Host.Step();
+                    Assert.InRange(car.controller.myRigidbody.angularVelocity.y, -0.1f, 0.1f);
+                }
+            }
+            finally
+            {
+                Done();
+            }
+        }
+
+        [Fact]
         public void TheRespawnPointIsPickedByWeightAndNeverOneOfWeightZero()
         {
             TestSetup.Fresh();

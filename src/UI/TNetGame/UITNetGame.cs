@@ -152,8 +152,9 @@ namespace Assets.Game.Scripts.UI.TNetGame
             lab_Menu_Contine.text = LanguageHelper.Instance.GetString("CONTINUE");
             lab_Menu_Exit.text = LanguageHelper.Instance.GetString("EXIT");
             lab_HighScore.text = LanguageHelper.Instance.GetString("HIGH SCORE");
-            // Only the labels are zeroed here; _teamRedScore and _teamBlueScore keep their old
-            // values, so a score equal to the cached one is not redrawn until it changes.
+            // The cached scores are zeroed with the labels, so the next match redraws any score
+            // other than 0.
+            _teamRedScore = _teamBlueScore = 0;
             lab_TeamRedScore.text = lab_TeamBlueScore.text = "0";
 
             pan_Menu.SetActive(false);

@@ -24,8 +24,8 @@ namespace Assets.Game.Scripts.Map.Group.Steering {
                 _faceto = groupObject.controller.myTransform.position - groupObject.perception.groupObjects[i].controller.myTransform.position;
                 _dis = _faceto.magnitude;
                 // Each neighbour pushes away with strength 1/distance; a neighbour in the very
-                // same position gives a division by zero.
-                velocity += _faceto.normalized / _dis;
+                // same position gives no direction, so it adds no push.
+                if (_dis > 0) velocity += _faceto.normalized / _dis;
                 if (_dis < rejectDistance) {
                     // Closer than rejectDistance, the total built so far is multiplied, including
                     // pushes from neighbours counted earlier.

@@ -51,6 +51,7 @@ namespace Assets.Game.Scripts.Player.Computer.State {
         public override void Exit() {
             if (_followPath != null) {
                 _followPath.Dispose();
+                _followPath = null;
             }
         }
 

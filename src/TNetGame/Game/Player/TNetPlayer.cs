@@ -442,12 +442,13 @@ namespace Assets.Game.Scripts.TNetGame.Game.Player
             //摇杆控制
             if (TNetInput.IS_JOYSTICK_CONTROL)
             {
+                Vector3 direction = TNetInput.JOYSTICK_DIRECTION;
                 if (GetCurrentBuffID() == BuffID.Reverse)
                 {
-                    TNetInput.JOYSTICK_DIRECTION = -TNetInput.JOYSTICK_DIRECTION;
+                    direction = -direction;
                 }
                 //设置旋转
-                _angleDifference = (360F - controller.myRigidbody.rotation.eulerAngles.y + Quaternion.LookRotation(new Vector3(TNetInput.JOYSTICK_DIRECTION.x, 0, TNetInput.JOYSTICK_DIRECTION.y)).eulerAngles.y) % 360;
+                _angleDifference = (360F - controller.myRigidbody.rotation.eulerAngles.y + Quaternion.LookRotation(new Vector3(direction.x, 0, direction.y)).eulerAngles.y) % 360;
                 _angleThreshold = Mathf.Abs(_angleDifference > 180 ? _angleDifference - 360 : _angleDifference);
                 _angleIntensity = _angleThreshold / 8;
                 _angleIntensity = _angleIntensity > 1F ? 1F : _angleIntensity;

@@ -507,7 +507,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheRespawnPointIsPickedByWeightAndNeverOneOfWeightZero()
+        public void RespawnAndItemPointsArePickedByWeightAndNeverOneOfWeightZero()
         {
             TestSetup.Fresh();
             try
@@ -515,13 +515,16 @@ namespace Game.Tests
                 TNetMapManager map = new GameObject("TNetMapManager").AddComponent<TNetMapManager>();
                 map.centerPoint = new PositionPoint();
                 map.playerBuildPoints = new[] { new PositionPoint { weight = 0 }, new PositionPoint { weight = 3 }, new PositionPoint { weight = 1 } };
-                map.itemBuildPoints = new PositionPoint[0];
+                map.itemBuildPoints = new[] { new PositionPoint { weight = 0 }, new PositionPoint { weight = 3 }, new PositionPoint { weight = 1 } };
                 map.Init();
-                int[] picks = new int[3];
+                int[] picks = new int[3], items = new int[3];
                 for (int i = 0; i < 4000; i++) picks[Array.IndexOf(map.playerBuildPoints, map.RandomGetPlayerBuildPointByWeight())]++;
+                for (int i = 0; i < 4000; i++) items[Array.IndexOf(map.itemBuildPoints, map.RandomGetItemBuildPointByWeight())]++;
                 Assert.Equal(0, picks[0]);
                 Assert.InRange(picks[1], 2800, 3200);
                 Assert.InRange(picks[2], 800, 1200);
+                Assert.Equal(0, items[0]);
+                Assert.InRange(items[1], 2800, 3200);
             }
             finally
             {
